@@ -3,6 +3,7 @@
 /// </summary>
 public enum CardType
 {
+	NONE = -1,
 	ATTACK = 0,
 	DEFUSE = 1,
 	SKIP = 2,

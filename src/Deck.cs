@@ -194,11 +194,11 @@ public class Deck : MonoBehaviour {
 			// shuffle first few cards creating "balanced game"
 			ShuffleFirstCards(cards);
 
-			// add explosion card for each player
+			// add defuse card for each player
 			for (int j = 0; j < GameController.instance.activePlayers; j++)
 			{
-				// Explosions are inserted on top after ShuffleFirstCards, one per active player,
-				// with variations starting at 4 so each player's copy differs.
+				// Defuses (type id 2) are inserted on top after ShuffleFirstCards, one per active
+				// player, with variations starting at 4 so each player's copy differs.
 				cards.Insert(0, new Card(2, 4 + j));
 			}
         }else

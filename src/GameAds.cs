@@ -35,6 +35,8 @@ public class GameAds: MonoBehaviour {
 
 	const string appLovinSdkKey= "YOUR_APPLOVIN_SDK_KEY";
 
+	public const string gameID= "air.com.TalteRen.ExplodingChickens";
+
 	/// <summary>
 	/// Set in Awake; while it is null, StartLoading does nothing.
 	/// </summary>
@@ -97,7 +99,7 @@ public class GameAds: MonoBehaviour {
 		if(gameAdsXML == string.Empty) {
 			WWWForm data= new WWWForm();
 			data.AddField("Cache-Control", "no-cache, no-store, must-revalidate");
-			data.AddField("gameID", "air.com.TalteRen.ExplodingChickens");
+			data.AddField("gameID", gameID);
 			WWW www= new WWW("http://ads.example/mediations/services/getAdMediationXML_Unity.php",data);
 			yield return www;
 			gameAdsXML= www.text;

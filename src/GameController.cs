@@ -576,7 +576,7 @@ public class GameController : MonoBehaviour
 		SoundManager.PlaySound (SoundManager.instance.winCoinBagShow, 0, 0);
 	}
 	
-	public void InitPlayers(List<PlayerData> playersInfo)
+	public void InitPlayers(List<PlayerData> playersInfo = null)
 	{
 		if(playersInfo==null)
 		{
@@ -1397,7 +1397,7 @@ public class GameController : MonoBehaviour
 			for(int j=0;j<l.Count;j++)
 			{
 				DelayedCall.call(waitingTime,(p)=>{
-					deck.DrawCard(p as PlayerCard);
+					deck.DrawCard(p as PlayerCard, false);
 					(p as PlayerCard).SortHand();
 				},l[j]);
 				waitingTime+=0.25f;

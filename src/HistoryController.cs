@@ -46,7 +46,7 @@ public class HistoryController : MonoBehaviour {
 	/// With no card, the row shows the skull instead of a card model. With no target, the target
 	/// arrow and avatar are hidden. showNext toggles the next arrow, and source must not be null.
 	/// </summary>
-	public void AddEntry(PlayerCard source, Card card, PlayerCard target, bool showNext = false) {
+	public void AddEntry(PlayerCard source, Card card, PlayerCard target = null, bool showNext = false) {
 		GameObject newEntry = Instantiate(EntryPrefab);
 		// Inserting at 0 pushes every older row one slot down before the layout pass below.
 		entries.Insert(0, newEntry);

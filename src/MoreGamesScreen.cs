@@ -15,6 +15,10 @@ public class MoreGamesScreen : MonoBehaviour {
 	public List<GameObject> buttons;
 	public static bool isSetup= false;
 
+	public static string StoreLink(string packetId) {
+		return "https://play.google.com/store/apps/details?id="+packetId;
+	}
+
 	public void Setup(MoreGames data) {
 		this.gameObject.SetActive(true);
 		buttons= new List<GameObject>();
@@ -26,7 +30,7 @@ public class MoreGamesScreen : MonoBehaviour {
 			buttons[a].transform.localPosition= new Vector3(-1.422229f, 19.43932f-3.88947f*a, 0.1304932f);
 			buttons[a].transform.FindChild("GameTitle").GetComponent<TextMesh>().text= data.Apps[a].TitleText;
 			buttons[a].transform.FindChild("Description").GetComponent<TextMesh>().text= data.Apps[a].DescriptionText;
-			buttons[a].GetComponent<MoreGamesButton>().appLink= "https://play.google.com/store/apps/details?id="+data.Apps[a].PacketId;
+			buttons[a].GetComponent<MoreGamesButton>().appLink= StoreLink(data.Apps[a].PacketId);
 			StartCoroutine(LoadAvatar(data.Apps[a].IconLink, buttons[a]));
 		}
 		buttonContainer.GetComponent<MoreGamesScroller>().Setup(data.Apps.Length);

@@ -51,7 +51,7 @@ public class PlayMenuController : MonoBehaviour {
 
 	public GameObject[] deckCardImages;
 	public TextMesh[] deckCoins;
-	int[] deckPrices  = new int[5] {0, 50, 250, 1250, 3250};
+	public static int[] deckPrices  = new int[5] {0, 50, 250, 1250, 3250};
 	public GameObject[] deckBought;
 	public GameObject[] deckNotBought;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Facebook;
 	
 /// <summary>
 /// One seat at the table, local, remote or bot. It holds the hand, pending draw count and targeting
@@ -823,7 +822,7 @@ public class PlayerCard {
     }
 
     //Handle player's death
-    public void Explode(object info)
+    public void Explode(object info = null)
     {
         //Hide avatar
         GameController.instance.playerAvatars[localId].SetActive(false);

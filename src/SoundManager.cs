@@ -138,7 +138,7 @@ public class SoundManager : MonoBehaviour {
     /// Returns null when effects are off, otherwise the new AudioSource. The SoundEffect's own
     /// volume is the one applied.
     /// </summary>
-    public static AudioSource PlaySound(SoundEffect clip, float volume, float delay = 0) {
+    public static AudioSource PlaySound(SoundEffect clip, float volume = 1f, float delay = 0) {
         if (!soundOn) {
             return null;
         }

@@ -177,6 +177,8 @@ public class StoreControll : MonoBehaviour
         GPGSController.Init();
         Debug.Log("IS ANDROID");
 
+        StartCoroutine(WaitForCloud());
+
 
 
         SoomlaStore.RefreshMarketItemsDetails();

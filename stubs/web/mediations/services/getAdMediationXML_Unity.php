@@ -1,0 +1,38 @@
+<?xml version="1.0" encoding="utf-8"?>
+<AdMediation>
+  <SummeryScreen>
+    <AdSystem>
+      <revmob><integer>0</integer></revmob>
+      <unityAds><integer>30</integer></unityAds>
+      <admob><integer>0</integer></admob>
+      <appNext><integer>0</integer></appNext>
+      <chartboost><integer>50</integer></chartboost>
+      <appSponsor><integer>0</integer></appSponsor>
+      <jellyNetwork><integer>0</integer></jellyNetwork>
+      <appLovin><integer>20</integer></appLovin>
+    </AdSystem>
+  </SummeryScreen>
+  <GiftZone>
+    <AdSystem>
+      <revmob><integer>0</integer></revmob>
+      <unityAds><integer>60</integer></unityAds>
+      <admob><integer>0</integer></admob>
+      <appNext><integer>0</integer></appNext>
+      <chartboost><integer>40</integer></chartboost>
+      <appSponsor><integer>0</integer></appSponsor>
+      <jellyNetwork><integer>0</integer></jellyNetwork>
+      <appLovin><integer>0</integer></appLovin>
+    </AdSystem>
+  </GiftZone>
+  <AdProperties>
+    <showAfterTimes>2</showAfterTimes>
+    <revmob><stringVal></stringVal></revmob>
+    <GiftAd><stringVal></stringVal></GiftAd>
+    <advertToShow>1</advertToShow>
+  </AdProperties>
+  <AppVersion>
+    <AppAppleID>0</AppAppleID>
+    <forceUpdate>false</forceUpdate>
+    <number>1.0.0</number>
+  </AppVersion>
+</AdMediation>
