@@ -156,17 +156,17 @@ public static class Levels
         target.blockPrefab = Prefab(block);
 
         // Game over screens: a tap goes on after three seconds.
-        game.YoureDeadObject = Button("YoureDead", table, 0, 50, 0, 400, 300);
+        game.YoureDeadObject = Button("YoureDead", table, 0, 50, 0, 400, 300, active: false);
         GameOverScreen dead = Add<GameOverScreen>(game.YoureDeadObject);
         Text("PressToContinue", game.YoureDeadObject, "Tap to continue");
-        game.YouWinObject = Button("YouWin", table, 0, 50, 0, 400, 300);
+        game.YouWinObject = Button("YouWin", table, 0, 50, 0, 400, 300, active: false);
         GameOverScreen won = Add<GameOverScreen>(game.YouWinObject);
         Text("PressToContinue", game.YouWinObject, "Tap to continue");
         won.coinWin = Art("CoinWin", game.YouWinObject);
         won.coinWonTexts = new[] { Text("CoinsWon", won.coinWin), Text("CoinsWonShadow", won.coinWin) };
         dead.coinWonTexts = new TextMesh[0];
 
-        TextMesh deckLabel = Text("StartDeckLabel", table, "", 0, 30, 0);
+        TextMesh deckLabel = Text("StartDeckLabel", table, "", 0, 30, 0, active: false);
         Text("DeckNumShadow", deckLabel.gameObject);
         game.startDeckLabel = deckLabel.gameObject;
         game.waitingForPlayers = Text("WaitingForPlayers", table, "Waiting for players...", 0, 30, 10, active: false).gameObject;

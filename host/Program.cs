@@ -111,7 +111,7 @@ public static class Program
                 BoxCollider b => "enabled " + b.enabled + " size " + b.size,
                 Renderer r => "enabled " + r.enabled + " colour " + r.sharedMaterial?.color + " texture " + r.sharedMaterial?.mainTexture?.name,
                 Animator a => string.Join(", ", a.Parameters.Select(p => p.Key + "=" + p.Value)) + " " + string.Join(", ", a.played.Select(p => "layer " + p.Key + ": " + p.Value.state)),
-                AudioSource s => "clip " + s.clip?.name + " volume " + s.volume + " playing " + s.isPlaying,
+                AudioSource s => "clip " + s.clip?.name + " volume " + s.volume + " playing " + s.isPlaying + " shots " + string.Join(",", s.oneShots.Select(o => o.clip?.name)),
                 MonoBehaviour m => "enabled " + m.enabled + " " + string.Join(", ", m.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
                     .Where(f => f.FieldType.IsPrimitive || f.FieldType == typeof(string) || f.FieldType == typeof(TimeSpan))
                     .Select(f => f.Name + "=" + f.GetValue(m))),

@@ -69,3 +69,23 @@ public class RulesTests
         Assert.Equal(new[] { "c", "a", "b" }, ran);
     }
 }
+
+[Collection("Engine")]
+public class DailyGiftTests
+{
+    [Fact]
+    public void DailyBonusCountsDownFromTheLastCollectionAndNeverBelowZero()
+    {
+        GameController game = GameController.instance;
+        System.DateTime now = game.curNetworkTime.GetTime();
+        PlayerPrefs.SetString("lastDailyGift", (now - System.TimeSpan.FromHours(23)).Ticks.ToString());
+        new DailyGifts();
+        double left = game.DailyBonusObject.GetComponent<DailyBonusScreen>().timeToGift.TotalMinutes;
+        Assert.InRange(left, 59, 60);
+        Assert.True(MainMenuController.instance.isShown);
+
+        PlayerPrefs.SetString("lastDailyGift", (now - System.TimeSpan.FromHours(25)).Ticks.ToString());
+        DailyGifts.instance.CheckForGift(false);
+        Assert.Equal(System.TimeSpan.Zero, game.DailyBonusObject.GetComponent<DailyBonusScreen>().timeToGift);
+    }
+}

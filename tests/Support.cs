@@ -50,6 +50,19 @@ public static class HostRun
         return output;
     }
 
+    /// <summary>A copy of the web folder whose mediation XML has the given text in place of version 1.0.0.</summary>
+    public static string Web(string version)
+    {
+        string web = Path.Combine(Save(), "web");
+        foreach (string file in Directory.GetFiles(Path.Combine(Root, "stubs", "web"), "*.php", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(web, Path.GetRelativePath(Path.Combine(Root, "stubs", "web"), file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.WriteAllText(copy, File.ReadAllText(file).Replace("<number>1.0.0</number>", version));
+        }
+        return web;
+    }
+
     public static string Cloud(string save) => File.ReadAllText(Path.Combine(save, "cloud.txt"));
 }
 

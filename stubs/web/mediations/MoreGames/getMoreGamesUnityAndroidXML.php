@@ -22,5 +22,26 @@
       <titleText>Mini Golf</titleText>
       <descriptionText>Eighteen holes in the garden.</descriptionText>
     </app>
+    <app>
+      <packetID>com.example.game4</packetID>
+      <appleID>0</appleID>
+      <iconLink>http://dralavo.com/icons/game4.png</iconLink>
+      <titleText>Game 4</titleText>
+      <descriptionText>Another game.</descriptionText>
+    </app>
+    <app>
+      <packetID>com.example.game5</packetID>
+      <appleID>0</appleID>
+      <iconLink>http://dralavo.com/icons/game5.png</iconLink>
+      <titleText>Game 5</titleText>
+      <descriptionText>Another game.</descriptionText>
+    </app>
+    <app>
+      <packetID>com.example.game6</packetID>
+      <appleID>0</appleID>
+      <iconLink>http://dralavo.com/icons/game6.png</iconLink>
+      <titleText>Game 6</titleText>
+      <descriptionText>Another game.</descriptionText>
+    </app>
   </Games>
 </AdMediation>
