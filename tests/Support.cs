@@ -30,7 +30,7 @@ public static class HostRun
     /// <summary>A player past the tutorial.</summary>
     public static string Player(string cloud = "", string store = "") => Save(("cloud.txt", "tutorialStage=4\n" + cloud), ("store.txt", store));
 
-    public static string Run(string save, string script, string opponents = "bot", string web = null)
+    public static string Run(string save, string script, string opponents = "bot", string web = null, int seed = 7)
     {
         string scriptFile = Path.Combine(save, "script.txt");
         File.WriteAllText(scriptFile, script.Replace("; ", "\n") + "\nquit\n");
@@ -42,7 +42,7 @@ public static class HostRun
         start.Environment["GAME_SAVE_DIR"] = save;
         start.Environment["GAME_WEB_DIR"] = web ?? Path.Combine(Root, "stubs", "web");
         start.Environment["GAME_OPPONENTS"] = opponents;
-        start.Environment["GAME_SEED"] = "7";
+        start.Environment["GAME_SEED"] = seed.ToString();
         using Process p = Process.Start(start);
         string output = p.StandardOutput.ReadToEnd();
         p.WaitForExit();

@@ -43,6 +43,14 @@ public static class Nextpeer
     public static event Action<NPTournamentCustomMessageContainer> DidReceiveTournamentCustomMessage = delegate { };
     public static event Action<string> DidReceiveSynchronizedEvent = delegate { };
 
+    /// <summary>A player who leaves for the background leaves the tournament.</summary>
+    static Nextpeer() => Engine.ApplicationPause += paused =>
+    {
+        if (!paused || current == null) return;
+        current = null;
+        Debug.Log("Nextpeer: tournament left in the background");
+    };
+
     public static IReadOnlyList<string> Whitelist => whitelist;
     public static void ClearTournamentWhitelist() => whitelist.Clear();
     public static void AddWhitelistTournament(string id) { if (!whitelist.Contains(id)) whitelist.Add(id); }
@@ -67,7 +75,7 @@ public static class Nextpeer
                 PlayerIsBot = k != "remote",
             }).ToArray(),
         };
-        Debug.Log("Nextpeer: tournament " + id + " starts with " + current.Opponents.Length + " opponents");
+        Debug.Log("Nextpeer: tournament " + id + " starts against " + string.Join(", ", current.Opponents.Select(o => o.PlayerName + " (" + o.PlayerId + ")")));
         registered.Clear();
         DidTournamentStart(current);
     }

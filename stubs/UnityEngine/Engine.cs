@@ -266,9 +266,13 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step();
         }
 
+        /// <summary>Told to the plug-in stand-ins before the scripts.</summary>
+        public static event Action<bool> ApplicationPause = delegate { };
+
         /// <summary>Unity's OnApplicationPause, to every active script.</summary>
         public static void Pause(bool paused)
         {
+            ApplicationPause(paused);
             foreach (GameObject go in Live()) Notify(go, "OnApplicationPause", paused);
         }
 
