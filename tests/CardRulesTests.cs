@@ -58,6 +58,56 @@ public class CardRulesTests
     }
 
     [Fact]
+    public void EveryCardTypePlayedFromTheHandSendsItsCommandAndTheOthersGoBack()
+    {
+        PlayerCard[] p = NewMatch(2);
+        Game.currentTurn = 0;
+        p[0].hand.ActivateHand();
+        p[0].cardDraws = 1;
+        foreach (CardType t in new[] { CardType.SKIP, CardType.FUTURE, CardType.SHUFFLE, CardType.DRAW_CARD, CardType.MASS_ATTACK, CardType.MASS_BURN })
+        {
+            Give(p[1], CardType.COIN_CARD);
+            p[0].cardDraws = 1;
+            Card c = Give(p[0], t);
+            c.ClickCard();
+            Assert.True(c.isPlayed, t.ToString());
+            p[0].hand.ActivateHand();
+        }
+        Assert.Equal(new[] { "PlayCard:2", "PlayCard:3", "PlayCard:4", "PlayCard:12", "PlayCard:10", "MassAttackPlayer:1", "PlayCard:11" }, Nextpeer.pushed.Take(7));
+        Assert.StartsWith("MassBurnPlayer:1,", Nextpeer.pushed[7]);
+
+        foreach (CardType t in new[] { CardType.BURN, CardType.RETURN_CARD })
+        {
+            Give(p[1], CardType.SKIP);
+            Card c = Give(p[0], t);
+            c.ClickCard();
+            Assert.True(p[0].isTargeting);
+            p[0].FinishTargeting(p[1]);
+            Assert.True(c.isPlayed);
+        }
+        Assert.Contains(Nextpeer.pushed, m => m.StartsWith("BurnPlayer:1,"));
+        Assert.Contains(Nextpeer.pushed, m => m.StartsWith("ReturnPlayer:1,"));
+
+        Card duplicate = Give(p[0], CardType.DUPLICATE);
+        Card copied = Give(p[0], CardType.SKIP);
+        duplicate.ClickCard();
+        copied.ClickCard();
+        Assert.Contains("DuplicateCard:2,0", Nextpeer.pushed);
+
+        foreach (CardType t in new[] { CardType.COIN_CARD, CardType.DEFUSE, CardType.TRAP, CardType.BOMB_CARD })
+        {
+            Card c = Give(p[0], t);
+            c.ClickCard();
+            Assert.False(c.isPlayed, t.ToString());
+        }
+
+        Nextpeer.pushed.Clear();
+        p[0].cardDraws = 1;
+        Give(p[0], CardType.GOLD_SKIP).ClickCard();
+        Assert.Equal(new[] { "PlayCard:13", "EndTurn" }, Nextpeer.pushed);
+    }
+
+    [Fact]
     public void StealTakesABombFirstAndTheBombGoesOffWithoutADefuse()
     {
         PlayerCard[] p = NewMatch(2);
