@@ -6,12 +6,26 @@ using static Scene;
 
 public static class Tutorials
 {
-    /// <summary>Each stage's deck, top first, by 1-based card id (CardType + 1).</summary>
+    /// <summary>
+    /// Each stage's deck, top first, by 1-based card id (CardType + 1): what each player is dealt,
+    /// draws, plays, steals and sees at every step of its script.
+    /// </summary>
     public static void Decks(Deck deck)
     {
-        deck.tutorialGameDeck = new[] { 3, 5, 2, 6, 4, 4, 1, 6, 5, 3, 6 };
-        deck.tutorial2GameDeck = new[] { 3, 5, 2, 6, 4, 4, 1, 6, 5, 3, 6 };
-        deck.tutorial3GameDeck = new[] { 3, 5, 2, 6, 4, 4, 1, 6, 5, 3, 6 };
+        // Stage 1: a defuse to the player and an attack to the opponent; the player draws a skip,
+        // then an explosion (defused by the script), then see the future; the opponent draws a
+        // shuffle and a coin, attacks, and dies on the explosion the player skipped.
+        deck.tutorialGameDeck = new[] { 2, 1, 3, 5, 6, 15, 4, 6, 1, 3, 5, 15 };
+        // Stage 2: the opponent is dealt a defuse (the card the player's return sends back) and
+        // a see the future (the card the player's copy clones); the player is dealt an attack
+        // and a defuse and draws the copy, the return, a shuffle (which drops the explosion and
+        // the attack that see the future showed) and a skip; the opponent draws a coin, its
+        // attack and two skips, and the explosion the player skips.
+        deck.tutorial2GameDeck = new[] { 2, 1, 4, 2, 15, 17, 1, 16, 3, 3, 5, 6, 1, 3, 6, 6, 15, 15 };
+        // Stage 3: the player is dealt an attack, a skip and a shuffle, draws a steal (taking the
+        // opponent's see the future), a trap (which turns the opponent's steal back) and a
+        // defuse; after the player's attack the opponent draws a coin and then the explosion.
+        deck.tutorial3GameDeck = new[] { 1, 9, 3, 15, 5, 4, 9, 3, 8, 5, 2, 15, 6, 3, 1, 5 };
     }
 
     public static void Build()
@@ -36,6 +50,7 @@ public static class Tutorials
         GameObject handTap = Art("PopupHandTap", tutorial, active: false);
         GameObject hand = Art("PopupHand", tutorial, active: false);
         GameObject window = Art("PopupWindow", tutorial, active: false);
+        Animated(window);
         Text("TutorialText", window);
         GameObject arrow = Art("PopupArrow", tutorial, active: false);
 
@@ -49,7 +64,7 @@ public static class Tutorials
         stage1.enemyAvatar = stage2.enemyAvatar = stage3.enemyAvatar = Texture("EnemyAvatar");
 
         Stage(1, 14, 5, tutorial, out stage1.tutorialTexts, out stage1.tutorialAudios, out stage1.enemyChats, out stage1.chatAudios, out stage1.chatBaloonScales);
-        Stage(2, 13, 10, tutorial, out stage2.tutorialTexts, out stage2.tutorialAudios, out stage2.enemyChats, out stage2.chatAudios, out stage2.chatBaloonScales);
+        Stage(2, 17, 10, tutorial, out stage2.tutorialTexts, out stage2.tutorialAudios, out stage2.enemyChats, out stage2.chatAudios, out stage2.chatBaloonScales);
         Stage(3, 5, 14, tutorial, out stage3.tutorialTexts, out stage3.tutorialAudios, out stage3.enemyChats, out stage3.chatAudios, out stage3.chatBaloonScales);
     }
 
@@ -69,7 +84,7 @@ public static class Tutorials
         for (int i = 0; i < chats; i++)
         {
             enemyChats[i] = Art("Stage" + stage + "Chat" + (i + 1), parent, 0, 5, 40, active: false);
-            chatAudios[i] = new SoundEffect();
+            chatAudios[i] = Sound("Stage" + stage + "ChatVoice" + (i + 1), 1);
             scales[i] = new Vector3(0.01f, 0.01f, 0.01f);
         }
     }

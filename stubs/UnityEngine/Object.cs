@@ -124,10 +124,12 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName, object value = null) => Messages.Send(this, methodName, value, value != null);
+        public void SendMessage(string methodName, object value = null) => Messages.Send(this, methodName, value, value != null, true);
         public void SendMessageUpwards(string methodName, object value = null)
         {
-            for (Transform t = transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value);
+            bool received = false;
+            for (Transform t = transform; t != null; t = t.parent) received |= Messages.Send(t.gameObject, methodName, value, value != null, false);
+            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 
@@ -203,13 +205,14 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void Send(GameObject go, string name, object value, bool hasValue)
+        internal static bool Send(GameObject go, string name, object value, bool hasValue, bool requireReceiver)
         {
-            if (!go.activeInHierarchy) return;
+            if (!go.activeInHierarchy) return false;
             bool received = false;
             foreach (Component c in go.components.OfType<MonoBehaviour>().ToList())
                 if (!c.destroyed) received |= Call(c, name, value, hasValue);
-            if (!received) Debug.LogError("SendMessage " + name + " has no receiver!");
+            if (!received && requireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
+            return received;
         }
     }
 }
