@@ -54,10 +54,11 @@ public class MatchTests
     [Fact]
     public void BotsPlayTheirTurnsByThemselves()
     {
-        string output = HostRun.Run(HostRun.Player(), ToMatch + "click Deck; wait 1; click EndTurnLable; wait 60", "bot");
+        string output = HostRun.Run(HostRun.Player(), ToMatch + "click Deck; wait 1; click EndTurnLable; wait 60; click ExitGameButton; click YesButton; wait 3.5; click YoureDead; wait 1", "bot,bot");
         Assert.Contains("Start AI turn", output);
         Assert.True(output.Split("AI TURN").Length >= 2);
-        Assert.Contains("First turn is", output.Substring(0, output.IndexOf("AI TURN")));
+        int botScores = output.IndexOf("Nextpeer report: score ");
+        Assert.InRange(botScores, 0, output.IndexOf("Nextpeer report: tournament over, score 0"));
     }
 
     [Fact]

@@ -75,13 +75,14 @@ public class MenuTests
     {
         string output = HostRun.Run(HostRun.Player(), "wait 3; click DeckButton; wait 2; show BookCamera; click BookPreviousPage; wait 1; show PageText; "
             + "click BookNextPage; wait 1; click BookNextPage; wait 1; show PageText; "
-            + "click Tab2/TabButton; wait 1; show Book; click BookBurn(Clone); wait 1; show BookBurn(Clone); click BookBack" + "Button; wait 2.5; show MainMenuPlate");
+            + "click Tab2/TabButton; wait 1; show Book; click BookBurn(Clone); wait 1; show BookBurn(Clone); click BookBack" + "Button; wait 2.5; show MainMenuPlate; click DeckButton; wait 2; key Escape; wait 2.5; show Book");
         Assert.Contains("BookCamera active True", output);
         Assert.Contains("text \"2/2\"", output);
         Assert.Contains("text \"1/1\"", output);
         Assert.Contains("currentTab=1, currentPage=0", output);
         Assert.Contains("isUp=True", output);
         Assert.Contains("MainMenuPlate active True", output);
+        Assert.Contains("Book active False", output);
     }
 
     [Fact]

@@ -77,8 +77,8 @@ namespace UnityEngine
             object[] a = m.GetParameters().Length == 0 ? null : args;
             Guard(() =>
             {
-                object r = m.Invoke(mb, a);
-                if (r is IEnumerator e) mb.StartCoroutine(e);
+                // As in Unity, a Start that is a coroutine runs as one.
+                if (m.Invoke(mb, a) is IEnumerator e && method == "Start") mb.StartCoroutine(e);
             });
         }
 

@@ -197,11 +197,7 @@ namespace UnityEngine
             if (m == null) return false;
             ParameterInfo[] ps = m.GetParameters();
             object[] args = ps.Length == 0 ? null : new[] { hasValue || !ps[0].HasDefaultValue ? value : ps[0].DefaultValue };
-            Engine.Guard(() =>
-            {
-                object result = m.Invoke(c, args);
-                if (result is IEnumerator e && c is MonoBehaviour mb) mb.StartCoroutine(e);
-            });
+            Engine.Guard(() => m.Invoke(c, args));
             return true;
         }
 
