@@ -27,11 +27,10 @@ public class DailyGifts
 	public void CheckForGift(bool openMenu)
 	{
 		GameController game = GameController.instance;
-		System.TimeSpan left = giftInterval;
-		if (LastGift() > System.DateTime.MinValue)
-			left = LastGift() + giftInterval - game.curNetworkTime.GetTime();
-		else
-			left = System.TimeSpan.Zero;
+		System.DateTime last = LastGift();
+		System.TimeSpan left = System.TimeSpan.Zero;
+		if (last > System.DateTime.MinValue)
+			left = last + giftInterval - game.curNetworkTime.GetTime();
 		if (left.TotalSeconds < 0)
 			left = System.TimeSpan.Zero;
 

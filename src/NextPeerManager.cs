@@ -41,7 +41,7 @@ public class NextPeerManager : MonoBehaviour
 		List<NPTournamentPlayer> seats = new List<NPTournamentPlayer>();
 		seats.Add(data.CurrentPlayer);
 		seats.AddRange(data.Opponents);
-		seats.Sort((a, b) => string.CompareOrdinal(a.PlayerId, b.PlayerId));
+		seats.Sort((a, b) => a.PlayerId.CompareTo(b.PlayerId));
 
 		tournamentType = seats.Count == 2 ? "1VS1" : "FFA";
 		GameController.isBotGame = false;

@@ -10,9 +10,8 @@ namespace UnityEngine.Advertisements
     {
         public static bool isSupported => true;
         public static bool allowPrecache;
-        public static bool isInitialized;
         public static int shown;
-        public static void Initialize(string gameId, bool testMode) { isInitialized = true; Debug.Log("UnityAds: initialized " + gameId); }
+        public static void Initialize(string gameId, bool testMode) => Debug.Log("UnityAds: initialized " + gameId);
         public static void Show(string placement, ShowOptions options) { shown++; Debug.Log("UnityAds: show " + placement); }
     }
 }

@@ -34,7 +34,6 @@ public static class Nextpeer
     static readonly List<string> whitelist = new List<string>();
     static readonly List<string> registered = new List<string>();
     public static readonly List<string> pushed = new List<string>();
-    public static readonly List<string> reports = new List<string>();
     public static NPTournamentStartDataContainer current;
     /// <summary>The tournament the dashboard starts next, where the host names one.</summary>
     public static string nextTournament;
@@ -51,7 +50,6 @@ public static class Nextpeer
         Debug.Log("Nextpeer: tournament left in the background");
     };
 
-    public static IReadOnlyList<string> Whitelist => whitelist;
     public static void ClearTournamentWhitelist() => whitelist.Clear();
     public static void AddWhitelistTournament(string id) { if (!whitelist.Contains(id)) whitelist.Add(id); }
     public static bool IsCurrentlyInTournament() => current != null;
@@ -108,9 +106,5 @@ public static class Nextpeer
     public static void ReportControlledTournamentOverWithScore(uint score) { Report("tournament over, score " + score); current = null; }
     public static void ReportForfeitForCurrentTournament() { Report("forfeit"); current = null; }
 
-    static void Report(string text)
-    {
-        reports.Add(text);
-        Debug.Log("Nextpeer report: " + text);
-    }
+    static void Report(string text) => Debug.Log("Nextpeer report: " + text);
 }

@@ -17,16 +17,12 @@ public static class JCloudData
     public static int GetInt(string key, int fallback = 0) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : fallback;
     public static void SetInt(string key, int value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
     public static bool Save() { KeyValueFile.Write(FilePath, Values); return true; }
-    /// <summary>Forgets what is in memory, so the next read comes from the file (a new start).</summary>
-    public static void Reload() => values = null;
 }
 
 public static class GPGSController
 {
-    public static bool signedIn;
-    public static int saves;
-    public static void Init() { signedIn = true; Debug.Log("GPGS: signed in"); }
-    public static void SaveGameData() { saves++; Debug.Log("GPGS: game data saved"); }
+    public static void Init() => Debug.Log("GPGS: signed in");
+    public static void SaveGameData() => Debug.Log("GPGS: game data saved");
 }
 
 public class InternetReachabilityVerifier

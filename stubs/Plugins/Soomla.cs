@@ -104,8 +104,6 @@ namespace Soomla.Store
     public static class SoomlaStore
     {
         internal static IStoreAssets assets;
-        public static bool Initialized => assets != null;
-
         public static void Initialize(IStoreAssets storeAssets)
         {
             assets = storeAssets;

@@ -24,12 +24,10 @@ namespace UnityEngine
         public static int loadedLevel { get; internal set; } = -1;
         public static string version = "1.0.0";
         public static int targetFrameRate;
-        public static readonly List<string> openedUrls = new List<string>();
-        public static bool quit;
 
         public static void LoadLevel(int level) => Engine.pendingLevel = level;
-        public static void OpenURL(string url) { openedUrls.Add(url); Debug.Log("OpenURL: " + url); }
-        public static void Quit() { quit = true; Debug.Log("Application.Quit"); }
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+        public static void Quit() => Debug.Log("Application.Quit");
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; }
@@ -69,10 +67,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
         public static string GetString(string key, string fallback = "") => Values.TryGetValue(key, out string v) ? v : fallback;
         public static void SetString(string key, string value) => Values[key] = value;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void Save() => KeyValueFile.Write(FilePath, Values);
-        /// <summary>Forgets what is in memory, so the next read comes from the file (a new start).</summary>
-        public static void Reload() => values = null;
     }
 
     /// <summary>A key=value file, one entry a line.</summary>

@@ -77,7 +77,6 @@ namespace UnityEngine
         /// <summary>The last state played on each layer, with its normalized time.</summary>
         public readonly Dictionary<int, (string state, float time)> played = new Dictionary<int, (string, float)>();
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public int GetInteger(string name) => parameters.TryGetValue(name, out object v) ? (int)v : 0;
         public void SetTrigger(string name) => parameters[name] = "trigger";
@@ -90,11 +89,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour
-    {
-        public string lastPlayed;
-        public bool Play(string name) { lastPlayed = name; return true; }
-    }
+    public class Animation : Behaviour { }
 
     public class AudioClip : Object
     {

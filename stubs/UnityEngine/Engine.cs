@@ -31,8 +31,6 @@ namespace UnityEngine
         /// <summary>The host's builder of level n.</summary>
         public static Action<int> buildLevel;
         internal static int pendingLevel = -1;
-        public static int errors;
-        public static int frameCount;
 
         // Pointer state, set by the host.
         static GameObject pointed, lastOver, pressedOn;
@@ -46,7 +44,6 @@ namespace UnityEngine
             catch (Exception e)
             {
                 while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-                errors++;
                 Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
             }
         }
@@ -161,7 +158,6 @@ namespace UnityEngine
         public static void Press() => pressNext = true;
         public static void Release() => releaseNext = true;
         public static void PressKey(KeyCode key) => keysNext.Add(key);
-        public static GameObject Pointed => pointed;
 
         static bool Hittable(GameObject go) =>
             go != null && go.InScene && go.activeInHierarchy && go.GetComponent<Collider>() is Collider c && c.enabled;
@@ -192,7 +188,6 @@ namespace UnityEngine
         /// <summary>One frame, in Unity's order.</summary>
         public static void Step()
         {
-            frameCount++;
             Input.down = pressNext && !Input.held;
             Input.up = releaseNext && Input.held;
             if (pressNext) Input.held = true;
@@ -296,7 +291,7 @@ namespace UnityEngine
         public static float fixedDeltaTime => Engine.FixedStep;
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {

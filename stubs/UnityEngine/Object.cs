@@ -162,7 +162,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, due = Time.time + time });
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == this);
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.target == this && i.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -173,7 +172,6 @@ namespace UnityEngine
             }
             return Engine.StartRoutine(this, routine);
         }
-        public void StopAllCoroutines() => Engine.routines.RemoveAll(r => r.owner == this);
     }
 
     /// <summary>Calls a message on every script of an object, found by name, private ones too.</summary>

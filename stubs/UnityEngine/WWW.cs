@@ -13,9 +13,8 @@ namespace UnityEngine
         public void AddField(string name, string value) => fields[name] = value;
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
-        public string url { get; }
         public byte[] bytes { get; } = new byte[0];
         public string error { get; }
         public bool isDone => true;
@@ -23,7 +22,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form = null)
         {
-            this.url = url;
             string file = null;
             if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && (uri.Scheme == "http" || uri.Scheme == "https"))
                 file = Path.Combine(Settings.WebFolder, uri.AbsolutePath.TrimStart('/'));
@@ -39,6 +37,5 @@ namespace UnityEngine
             texture.height = bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23];
         }
 
-        public void Dispose() { }
     }
 }
