@@ -32,7 +32,7 @@ namespace UnityEngine
 
         static GameObject Copy(GameObject source, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
         {
-            GameObject copy = new GameObject(source.name) { tag = source.tag };
+            GameObject copy = new GameObject(source.name) { tag = source.tag, awakened = false };
             copy.selfActive = source.selfActive;
             map[source] = copy;
             map[source.transform] = copy.transform;

@@ -57,6 +57,9 @@ namespace UnityEngine
         public GameObject(string name)
         {
             this.name = name;
+            // An object made while the game runs is awake at once; one the host builds wakes
+            // with its level.
+            awakened = !Engine.loading;
             transform = new Transform();
             Attach(transform);
             Engine.objects.Add(this);
