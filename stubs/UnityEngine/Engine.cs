@@ -53,7 +53,7 @@ namespace UnityEngine
 
         internal static void Awake(Component c)
         {
-            if (c is MonoBehaviour mb) Guard(() => Call(mb, "Awake"));
+            if (c is MonoBehaviour mb) Call(mb, "Awake");
         }
 
         internal static void AwakeTree(GameObject go)
@@ -185,6 +185,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Calls a message on the scripts of active objects that pass the test, as they stand now.</summary>
+        static void Each(string method, Func<MonoBehaviour, bool> when)
+        {
+            foreach (GameObject go in Live())
+                foreach (MonoBehaviour mb in Scripts(go))
+                    if (go.activeInHierarchy && when(mb)) Call(mb, method);
+        }
+
         /// <summary>One frame, in Unity's order.</summary>
         public static void Step()
         {
@@ -200,19 +208,10 @@ namespace UnityEngine
             Time.deltaTime = FixedStep * Time.timeScale;
             Time.time += Time.deltaTime;
 
-            foreach (GameObject go in Live())
-                foreach (MonoBehaviour mb in Scripts(go))
-                    if (mb.enabled && !mb.started && go.activeInHierarchy) { mb.started = true; Call(mb, "Start"); }
-
-            foreach (GameObject go in Live())
-                foreach (MonoBehaviour mb in Scripts(go))
-                    if (mb.enabled && mb.started && go.activeInHierarchy) Call(mb, "FixedUpdate");
-
+            Each("Start", mb => mb.enabled && !mb.started && (mb.started = true));
+            Each("FixedUpdate", mb => mb.enabled && mb.started);
             MouseEvents();
-
-            foreach (GameObject go in Live())
-                foreach (MonoBehaviour mb in Scripts(go))
-                    if (mb.enabled && mb.started && go.activeInHierarchy) Call(mb, "Update");
+            Each("Update", mb => mb.enabled && mb.started);
 
             iTween.Tick();
 
@@ -236,9 +235,7 @@ namespace UnityEngine
                 Advance(r);
             }
 
-            foreach (GameObject go in Live())
-                foreach (MonoBehaviour mb in Scripts(go))
-                    if (mb.enabled && go.activeInHierarchy) Call(mb, "OnGUI");
+            Each("OnGUI", mb => mb.enabled);
 
             foreach (var d in doomed.Where(d => d.due <= Time.time).ToList())
             {
