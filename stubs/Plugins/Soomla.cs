@@ -154,7 +154,7 @@ namespace Soomla.Store
             SetBalance(item, GetItemBalance(itemId) + amount);
         }
 
-        public static void TakeItem(string itemId, int amount) => SetBalance(Item(itemId), GetItemBalance(itemId) - amount);
+        static void TakeItem(string itemId, int amount) => SetBalance(Item(itemId), GetItemBalance(itemId) - amount);
 
         public static bool CanAfford(string itemId)
         {
