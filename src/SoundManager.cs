@@ -102,8 +102,9 @@ public class SoundManager : MonoBehaviour {
         }
 
         if (optionsMenu != null) {
-            // A saved 1 means the switch was turned off. A missing key reads as 0, so both start
-            // on.
+            // A saved 1 means the switch was turned off. A missing key reads as 0. Both switches
+            // start on again, whatever the last level left them at.
+            musicOn = soundOn = true;
             if (PlayerPrefs.GetInt("soundToggle") == 1) optionsMenu.ToggleSound();
             if (PlayerPrefs.GetInt("musicToggle") == 1) optionsMenu.ToggleMusic();
         }
