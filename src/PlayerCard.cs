@@ -1224,7 +1224,8 @@ public class PlayerCard {
         {
             if (hand != null)
             {
-                while (cardDraws > 0)
+                // A player marked to explode draws nothing more; the pending explosion plays on.
+                while (cardDraws > 0 && !willExplode)
                 {
 
                     Card drawnCard = GameController.instance.deck.DrawCard(this);

@@ -174,6 +174,8 @@ public class CardRulesTests
         Assert.Equal(CardType.EXPLOSION, Game.deck.cards.Last(c => c.type == CardType.EXPLOSION).type);
 
         Give(p[1], CardType.EXPLOSION).PlayCard();
+        p[1].cardDraws = 2;
+        Assert.True(System.Threading.Tasks.Task.Run(() => p[1].EndTurn()).Wait(5000));
         Engine.Run(5);
         Assert.True(p[1].isDead);
         Assert.Equal(2, Game.activePlayers);
