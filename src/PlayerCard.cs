@@ -953,7 +953,9 @@ public class PlayerCard {
             {
 
                 yield return new WaitForSeconds(UseOffense());
+                if (isDead || GameController.instance.gameOver) yield break;
                 yield return new WaitForSeconds(UseSeeTheFuture());
+                if (isDead || GameController.instance.gameOver) yield break;
 
                 // UseSeeTheFuture adds three cards at once, so a non-empty list holds indexes 0 to
                 // 2.
@@ -1003,6 +1005,7 @@ public class PlayerCard {
                     }
                 }
 
+                if (isDead || GameController.instance.gameOver) yield break;
                 if (cardDraws > 0)
                 {
                     Card drawnCard = GameController.instance.deck.DrawCard(this);
@@ -1022,6 +1025,7 @@ public class PlayerCard {
 
 
                 yield return new WaitForSeconds(UseOffense());
+                if (isDead || GameController.instance.gameOver) yield break;
 
 
                 // With no peek, a skip is used blindly. After a peek it is used only when the top

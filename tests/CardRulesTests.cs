@@ -213,7 +213,7 @@ public class CardRulesTests
     }
 
     [Fact]
-    public void BotAttacksTheOpponentWithFewestCardsAndStealsFromTheOneWithMost()
+    public void BotAttacksTheOpponentWithFewestCardsAndStealsFromTheOneWithMostAndStopsOnceTheMatchIsOver()
     {
         PlayerCard[] p = NewMatch(3, 0, true);
         Give(p[0], CardType.SKIP);
@@ -229,6 +229,15 @@ public class CardRulesTests
         Engine.Run(1);
         Assert.Single(p[0].hand.cards);
         Assert.True(steal.isPlayed);
+
+        Give(p[1], CardType.FUTURE);
+        Game.deck.cards.RemoveRange(0, Game.deck.cards.Count - Game.deck.sizeOfDeck / 2);
+        int left = Game.deck.cards.Count;
+        Game.StartCoroutine(p[1].TurnAI());
+        Engine.Run(3);
+        Game.gameOver = true;
+        Engine.Run(10);
+        Assert.Equal(left, Game.deck.cards.Count);
     }
 
     [Fact]
