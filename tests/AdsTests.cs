@@ -31,7 +31,7 @@ public class AdsTests
         Assert.Equal(3, output.Split("GAME ENDED SHOW ADS").Length - 1);
         Assert.Equal(1, output.Split("Chartboost: show interstitial").Length - 1);
         Assert.Contains("RateNowBox active True", output);
-        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=air.com.TalteRen.ExplodingChickens", output);
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=" + GameAds.gameID, output);
         Assert.Contains("RateNowBox active False", output.Substring(output.LastIndexOf("> show RateNowBox")));
     }
 

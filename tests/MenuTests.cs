@@ -37,7 +37,7 @@ public class MenuTests
         string web = HostRun.Web("<number>1.0.1</number>");
         string update = HostRun.Run(HostRun.Player(), "wait 2; show iCloudSyncText; click NetConnectionScreen", web: web);
         Assert.Equal("New version available. Tap to update.", Text(update, "iCloudSyncText"));
-        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=air.com.TalteRen.ExplodingChickens", update);
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=" + GameAds.gameID, update);
     }
 
     [Fact]
