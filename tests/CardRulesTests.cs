@@ -175,7 +175,9 @@ public class CardRulesTests
 
         Give(p[1], CardType.EXPLOSION).PlayCard();
         p[1].cardDraws = 2;
-        Assert.True(System.Threading.Tasks.Task.Run(() => p[1].EndTurn()).Wait(5000));
+        var endTurn = new System.Threading.Thread(() => p[1].EndTurn()) { IsBackground = true };
+        endTurn.Start();
+        Assert.True(endTurn.Join(5000));
         Engine.Run(5);
         Assert.True(p[1].isDead);
         Assert.Equal(2, Game.activePlayers);
