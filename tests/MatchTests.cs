@@ -5,7 +5,7 @@ using Xunit;
 public class MatchTests
 {
     const string Remote = "100000000000000002";
-    const string ToMatch = "wait 3; click PlayButton; wait 2.5; click BasicDeckButton; wait 2.5; click PlayDeckButton; wait 6; ";
+    internal const string ToMatch = "wait 3; click PlayButton; wait 2.5; click BasicDeckButton; wait 2.5; click PlayDeckButton; wait 6; ";
     /// <summary>The remote player says it is ready; the synchronized start comes 30 seconds after the deal.</summary>
     const string Ready = "peer " + Remote + " PlayerReady; wait 33; ";
 

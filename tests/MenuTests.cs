@@ -53,8 +53,8 @@ public class MenuTests
         Assert.Contains("Application.Quit", output);
         Assert.Contains("soundToggle=1", File.ReadAllText(Path.Combine(save, "playerprefs.txt")));
 
-        string again = HostRun.Run(save, "wait 1; click OptionsButton; show SoundOff; show MusicOff; click OptionsClose; wait 1; click PlayButton; wait 2.5; "
-            + "click BasicDeckButton; wait 2.5; click PlayDeckButton; wait 8; click ExitGameButton; click YesButton; wait 3.5; click YoureDead; wait 3; show SoundManager");
+        string again = HostRun.Run(save, "wait 1; click OptionsButton; show SoundOff; show MusicOff; click OptionsClose; " + MatchTests.ToMatch
+            + "wait 2; click ExitGameButton; click YesButton; wait 3.5; click YoureDead; wait 3; show SoundManager");
         Assert.Contains("SoundOff active True", again);
         Assert.Contains("MusicOff active True", again);
         Assert.Contains("playing False", again.Substring(again.LastIndexOf("> show SoundManager")));
