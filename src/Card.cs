@@ -388,7 +388,7 @@ public class Card : IComparable
 					for (int i = 0; i < GameController.instance.players.Length; i++)
 					{
 						var player = GameController.instance.players[i];
-						if (player == hand.player || player.isDead) continue;
+						if (player == hand.player || player.isDead || player.hand == null) continue;
 						cardUsed = false;
 						GameController.SendCommand("MassAttackPlayer:" + player.pId);
 						for (int j = 0; j < player.hand.cards.Count; j++)
@@ -461,7 +461,7 @@ public class Card : IComparable
 					for (int i = 0; i < GameController.instance.players.Length; i++)
 					{
 						var player = GameController.instance.players[i];
-						if (player == hand.player || player.isDead) continue;
+						if (player == hand.player || player.isDead || player.hand == null) continue;
 						if (player.hand.cards.Count > 0)
 						{
 							cardUsed = false;
@@ -485,11 +485,9 @@ public class Card : IComparable
 							}
 							else
 							{
-								// A new System.Random is created per player. Instances created in
-								// quick succession can share a time-based seed and so pick the
-								// same index.
-								var random = new System.Random();
-								var rnd = random.Next(player.hand.cards.Count);
+								// One generator for all players, so each loses a card at its own
+								// random index.
+								var rnd = UnityEngine.Random.Range(0, player.hand.cards.Count);
 								
 								var card = player.hand.cards[rnd];
 								GameController.SendCommand("MassBurnPlayer:" + player.pId + "," + ((int) card.type));

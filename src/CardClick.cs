@@ -264,7 +264,8 @@ public class CardClick : MonoBehaviour
         }
         else
         {
-            // Any click on an unselected card cancels duplicate targeting.
+            // While duplicating, a click that no highlighted card took (their OnMouseDown comes
+            // before Update) cancels the choice, as a miss cancels targeting.
             if (card.hand != null && card.hand.player != null && card.hand.player.duplicateTargeting 
                 && Input.GetMouseButtonDown(0))
             {

@@ -516,8 +516,9 @@ public class Deck : MonoBehaviour {
     {
         GetComponent<Collider>().enabled = false;
         GameObject.Find("EndTurnLable").GetComponent<Collider>().enabled = false;
-        // Needs at least three cards in the deck.
-        for (int i = 0; i < 3; i++)
+        // Shows up to three cards, as many as the deck holds; the empty slots stay null.
+        curFutureCards = new GameObject[3];
+        for (int i = 0; i < 3 && i < cards.Count; i++)
         {
             cards[i].model.GetComponent<Renderer>().enabled = true;
             curFutureCards[i] = cards[i].model;
@@ -543,8 +544,9 @@ public class Deck : MonoBehaviour {
         targetObject.transform.RotateAround(targetObject.transform.position, Vector3.right, 180);
         for (int i = 0; i < 3; i++)
         {
-            // Cards already taken into a hand since the preview are left where they are.
-            if (curFutureCards[i].GetComponent<CardClick>().card.hand == null)
+            // Empty slots, and cards already taken into a hand since the preview, are left as
+            // they are.
+            if (curFutureCards[i] != null && curFutureCards[i].GetComponent<CardClick>().card.hand == null)
             {
                 // Returns in reverse order: the third card leaves first (0.5 s delay), the first
                 // last (1.5 s).
@@ -591,11 +593,11 @@ public class Deck : MonoBehaviour {
 
     public void ShuffleTheWholeDeck(List<Card> arr)
     {
-        // Fisher-Yates style pass from the back: Random.Range with int bounds excludes the upper
-        // bound, so j runs 0..i-1 and a card never swaps with itself.
+        // Fisher-Yates pass from the back: Random.Range with int bounds excludes the upper
+        // bound, so j runs 0..i and a card may keep its place.
         for (int i = arr.Count - 1; i > 0; i--)
         {
-            var j = UnityEngine.Random.Range(0, i);
+            var j = UnityEngine.Random.Range(0, i + 1);
             var tmp = arr[i];
             arr[i] = arr[j];
             arr[j] = tmp;

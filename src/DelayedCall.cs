@@ -40,14 +40,15 @@ public class DelayedCall : MonoBehaviour
             calls[i].delay -= Time.deltaTime;
             if (calls[i].delay <= 0)
             {
-                // Exceptions are swallowed so one failing callback cannot stop the others or block
+                // A failing callback is caught and logged, so it cannot stop the others or block
                 // its own removal.
                 try
                 {
                     calls[i].func(calls[i].param);
                 }
-                catch (System.Exception)
+                catch (System.Exception e)
                 {
+                    Debug.LogWarning(e.ToString());
                 }
 
                 calls.RemoveAt(i);

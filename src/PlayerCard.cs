@@ -957,8 +957,7 @@ public class PlayerCard {
                 yield return new WaitForSeconds(UseSeeTheFuture());
                 if (isDead || GameController.instance.gameOver) yield break;
 
-                // UseSeeTheFuture adds three cards at once, so a non-empty list holds indexes 0 to
-                // 2.
+                // UseSeeTheFuture adds up to three cards at once, as many as the deck holds.
                 if (nextCards.Count > 0)
                 {
                     if (nextCards[0].type == CardType.EXPLOSION)
@@ -973,11 +972,11 @@ public class PlayerCard {
                         }
 
                     }
-                    else if (nextCards[1].type == CardType.EXPLOSION && cardDraws > 1)
+                    else if (nextCards.Count > 1 && nextCards[1].type == CardType.EXPLOSION && cardDraws > 1)
                     {
                         yield return new WaitForSeconds(UseShuffle());
                     }
-                    else if (nextCards[2].type == CardType.EXPLOSION && cardDraws > 2)
+                    else if (nextCards.Count > 2 && nextCards[2].type == CardType.EXPLOSION && cardDraws > 2)
                     {
                         yield return new WaitForSeconds(UseShuffle());
                     }
@@ -1088,10 +1087,8 @@ public class PlayerCard {
             if (card.type == CardType.FUTURE)
             {
                 card.PlayCard();
-                // Reads three cards from the deck, so it needs at least three there.
-                nextCards.Add(GameController.instance.deck.cards[0]);
-                nextCards.Add(GameController.instance.deck.cards[1]);
-                nextCards.Add(GameController.instance.deck.cards[2]);
+                // Reads up to three cards from the top of the deck.
+                nextCards.AddRange(GameController.instance.deck.cards.GetRange(0, System.Math.Min(3, GameController.instance.deck.cards.Count)));
                 return 7.5f;
             }
         }
@@ -1146,7 +1143,7 @@ public class PlayerCard {
 
                     for (int j = 0; j < GameController.instance.players.Length; j++)
                     {
-                        if (GameController.instance.players[j] == this || GameController.instance.players[j].isDead) continue;
+                        if (GameController.instance.players[j] == this || GameController.instance.players[j].isDead || GameController.instance.players[j].hand == null) continue;
 
                         if (GameController.instance.players[j].hand.cards.Count < minHandValue)
                         {
@@ -1167,7 +1164,7 @@ public class PlayerCard {
 
                     for (int j = 0; j < GameController.instance.players.Length; j++)
                     {
-                        if (GameController.instance.players[j] == this || GameController.instance.players[j].isDead) continue;
+                        if (GameController.instance.players[j] == this || GameController.instance.players[j].isDead || GameController.instance.players[j].hand == null) continue;
 
                         if (GameController.instance.players[j].hand.cards.Count > maxHandValue)
                         {
@@ -1184,10 +1181,9 @@ public class PlayerCard {
 
                 if (playCard)
                 {
-                    // FinishTargeting reads activeCard when the delayed call fires, not when it is
-                    // queued.
-                    activeCard = card;
-                    DelayedCall.call(totalDelay, FinishTargeting, GameController.instance.players[targetPlayerId]);
+                    // FinishTargeting reads activeCard when the delayed call fires, so each call
+                    // sets its own card then.
+                    DelayedCall.call(totalDelay, target => { activeCard = card; FinishTargeting(target); }, GameController.instance.players[targetPlayerId]);
                     totalDelay += 2f;
                 }
             }

@@ -101,6 +101,11 @@ public class CardRulesTests
             Assert.False(c.isPlayed, t.ToString());
         }
 
+        Game.deck.cards.RemoveRange(0, Game.deck.cards.Count - 2);
+        Give(p[0], CardType.FUTURE).ClickCard();
+        Engine.Run(8);
+        Assert.True(Game.deck.GetComponent<Collider>().enabled);
+
         Nextpeer.pushed.Clear();
         p[0].cardDraws = 1;
         Give(p[0], CardType.GOLD_SKIP).ClickCard();
@@ -226,9 +231,11 @@ public class CardRulesTests
         Engine.Run(1);
         Assert.Equal(2, p[2].cardDraws);
 
+        Give(p[1], CardType.ATTACK);
         Card steal = Give(p[1], CardType.STEAL);
         typeof(PlayerCard).GetMethod("UseOffense", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(p[1], null);
-        Engine.Run(1);
+        Engine.Run(3);
+        Assert.Equal(3, p[2].cardDraws);
         Assert.Single(p[0].hand.cards);
         Assert.True(steal.isPlayed);
 
@@ -240,6 +247,20 @@ public class CardRulesTests
         Game.gameOver = true;
         Engine.Run(10);
         Assert.Equal(left, Game.deck.cards.Count);
+
+        p = NewMatch(3, 0, true);
+        Give(p[0], CardType.SKIP);
+        Give(p[1], CardType.ATTACK);
+        Give(p[1], CardType.FUTURE);
+        p[2].Explode();
+        Game.deck.cards.RemoveAll(c => c.type == CardType.EXPLOSION || c.type == CardType.ATTACK);
+        Game.deck.cards.RemoveRange(0, Game.deck.cards.Count - 2);
+        Game.currentTurn = 1;
+        Game.StartCoroutine(p[1].TurnAI());
+        Engine.Run(20);
+        Assert.True(p[2].isDead);
+        Assert.Equal(2, p[0].cardDraws);
+        Assert.Equal(0, Game.currentTurn);
     }
 
     [Fact]

@@ -45,7 +45,7 @@ public class MatchTests
     {
         string save = HostRun.Player("", "deck_5_ID=1\n");
         string output = HostRun.Run(save, "tournament NPA456031669194663119; " + ToMatch + Ready
-            + "over Clone_0(Clone); down; wait 0.5; mouse 640 600; show TargetArrow; over Player2/Plane; up; wait 3; click HistoryButton; show", "remote", seed: 12);
+            + "over Clone_0(Clone); down; wait 0.5; mouse 640 600; show TargetArrow; over Player2/Plane; up; wait 3; click HistoryButton; show", "remote", seed: 5);
         Assert.Contains("isShown=True", output);
         Assert.Contains("Nextpeer push: ClonePlayer:1,", output);
         Assert.Contains("History/HistoryEntry(Clone)/Avatar_Target/Player_Name (-98.75, 31.34, -22.76) \"Remote 1\"", output);

@@ -34,13 +34,20 @@ public class RulesTests
     }
 
     [Fact]
-    public void ShufflingMovesEveryCardAndKeepsTheCards()
+    public void ShufflingKeepsTheCardsAndAnyCardMayKeepItsPlace()
     {
         Deck deck = Build(new CardSetup { attack = 3, skip = 3, future = 3, shuffle = 3 }, 2);
         List<Card> before = deck.cards.ToList();
         deck.ShuffleTheWholeDeck(deck.cards);
         Assert.Equal(before.OrderBy(c => c.GetHashCode()), deck.cards.OrderBy(c => c.GetHashCode()));
-        for (int i = 0; i < before.Count; i++) Assert.NotSame(before[i], deck.cards[i]);
+        int kept = 0;
+        for (int n = 0; n < 20; n++)
+        {
+            before = deck.cards.ToList();
+            deck.ShuffleTheWholeDeck(deck.cards);
+            kept += before.Where((c, i) => c == deck.cards[i]).Count();
+        }
+        Assert.InRange(kept, 5, 60);
     }
 
     [Fact]
