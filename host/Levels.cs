@@ -195,7 +195,9 @@ public static class Levels
         library.Thanks = Phrases("Thanks!");
         library.Sorry = Phrases("Sorry!");
         library.Ooops = Phrases("Ooops!");
-        library.Rage = Phrases("Grrr!");
+        library.Rage = Phrases("Grrr!", "");
+        library.Rage[1].texture = Texture("Rage");
+        library.Rage[1].scale = new Vector3(2, 2, 1);
         GameObject head = Button("ChatHead", table, -60, 0, -60);
         Animated(head);
         ChatBubbleController chat = Add<ChatBubbleController>(head);

@@ -461,10 +461,9 @@ public class BookController : MonoBehaviour {
     /// </summary>
     public void FadePaperPage(float targetAlpha)
     {
-        // Calling CancelInvoke with no argument drops every pending Invoke on this component. That
-        // covers an earlier FlipBackPage and also PlayMenuAnim, OpenBookAnim, EnableCamera or
-        // PlayDeckSound if one is still waiting.
-        CancelInvoke();
+        // Only an earlier FlipBackPage is dropped; a waiting PlayMenuAnim, OpenBookAnim,
+        // EnableCamera or PlayDeckSound still runs.
+        CancelInvoke("FlipBackPage");
         iTween.ValueTo(gameObject, iTween.Hash("onupdate", "OnColorUpdated", "time", 0.6f - targetAlpha * 0.2f, "to", new Color(1, 1, 1, targetAlpha), "from", PaperMesh.material.color));
         Invoke("FlipBackPage", 0.61f);
     }

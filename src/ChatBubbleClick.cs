@@ -93,7 +93,7 @@ public class ChatBubbleClick : MonoBehaviour
             newPhrase.transform.FindChild("ChatImages").GetComponent<Renderer>().enabled = true;
             newPhrase.transform.FindChild("ChatImages").GetComponent<Renderer>().material.mainTexture = ChatLibrary.library[type, curText].texture;
 
-            newPhrase.transform.FindChild("ChatImages").localScale.Scale(scale);
+            newPhrase.transform.FindChild("ChatImages").localScale = Vector3.Scale(newPhrase.transform.FindChild("ChatImages").localScale, scale);
         }
 
         if (ChatLibrary.library[type, curText].chatAudio.clip != null)
@@ -116,21 +116,26 @@ public class ChatBubbleClick : MonoBehaviour
             iTween.Hash("scale", 93 * bScale * 1.15f, "time", 0.25f, "easeType", "linear"));
 
         yield return new WaitForSeconds(0.25f);
+        // Each wait ends the pop if ClearChats has destroyed the bubble meanwhile.
+        if (newPhrase == null) yield break;
 
         iTween.ScaleTo(newPhrase,
             iTween.Hash("scale", 93 * bScale * 0.85f, "time", 0.15f, "easeType", "linear"));
 
         yield return new WaitForSeconds(0.15f);
+        if (newPhrase == null) yield break;
 
         iTween.ScaleTo(newPhrase,
             iTween.Hash("scale", 93 * bScale, "time", 0.15f, "easeType", "linear"));
 
         yield return new WaitForSeconds(1.15f);
+        if (newPhrase == null) yield break;
 
         iTween.ScaleTo(newPhrase,
             iTween.Hash("scale", new Vector3(), "time", 0.25f, "easeType", "linear"));
 
         yield return new WaitForSeconds(0.25f);
+        if (newPhrase == null) yield break;
 
         Destroy(newPhrase);
     }

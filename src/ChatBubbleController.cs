@@ -116,7 +116,7 @@ public class ChatBubbleController : MonoBehaviour
             newPhrase.transform.FindChild("ChatImages").GetComponent<Renderer>().enabled = true;
             newPhrase.transform.FindChild("ChatImages").GetComponent<Renderer>().material.mainTexture = ChatLibrary.library[type, msg].texture;
 
-            newPhrase.transform.FindChild("ChatImages").localScale.Scale(scale);
+            newPhrase.transform.FindChild("ChatImages").localScale = Vector3.Scale(newPhrase.transform.FindChild("ChatImages").localScale, scale);
         }
 
         if (ChatLibrary.library[type, msg].chatAudio.clip != null)
@@ -156,7 +156,8 @@ public class ChatBubbleController : MonoBehaviour
 
         yield return new WaitForSeconds(0.25f);
 
-        if (newPhrase != null && newPhrase.activeSelf)
+        // A bubble hidden by a newer message is destroyed as well.
+        if (newPhrase != null)
         {
             Destroy(newPhrase);
         }

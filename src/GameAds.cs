@@ -102,7 +102,10 @@ public class GameAds: MonoBehaviour {
 			data.AddField("gameID", gameID);
 			WWW www= new WWW("http://ads.example/mediations/services/getAdMediationXML_Unity.php",data);
 			yield return www;
-			gameAdsXML= www.text;
+			// An error answer is not kept, so the next load asks again.
+			if(string.IsNullOrEmpty(www.error)) {
+				gameAdsXML= www.text;
+			}
 		}
 
 		XmlSerializer serializer = new XmlSerializer(typeof(AdMediation));
@@ -119,12 +122,15 @@ public class GameAds: MonoBehaviour {
 		string[] appAddVersion= adsData.appVersion.version.Split('.');
 		
 		// Compares the parts one by one over the length of the game's version; a missing or
-		// non-numeric part counts as 0. With game 1.2.3 and server 1.3.0, index 1 sets
-		// shouldUpdate.
+		// non-numeric part counts as 0, and the first part that differs decides. With game 1.2.3
+		// and server 1.3.0, index 1 sets shouldUpdate; with game 2.0.0 and server 1.5.0, index 0
+		// ends the loop.
 		for(int a=0; a<appVersion.Length; a++) {
 			Debug.Log(VersionPart(appVersion, a)+" versus "+VersionPart(appAddVersion, a));
 			if(VersionPart(appAddVersion, a) > VersionPart(appVersion, a)) {
 				shouldUpdate= true;
+				break;
+			} else if(VersionPart(appAddVersion, a) < VersionPart(appVersion, a)) {
 				break;
 			}
 		}
@@ -247,11 +253,15 @@ public class GameAds: MonoBehaviour {
 				unityads.advertPercent= adsData.summeryScreen.adSystem.unityads.percent;
 				unityads.advertShowedTimes= 0;
 				advertList.Add(unityads);
-				// Unity Ads is initialized with the Android game ID and test mode off, and only on
+				// Unity Ads is initialized with the platform's game ID and test mode off, and only on
 				// supported platforms.
 				if (Advertisement.isSupported) {
 					Advertisement.allowPrecache= true;
+#if UNITY_IOS
+					Advertisement.Initialize (iOSID, false);
+#else
 					Advertisement.Initialize (androidID, false);
+#endif
 				} else {
 					Debug.Log ("Platform not supported");
 				}
@@ -339,7 +349,11 @@ public class GameAds: MonoBehaviour {
 				if(adsData.summeryScreen.adSystem.unityads.percent == 0) {
 					if (Advertisement.isSupported) {
 						Advertisement.allowPrecache= true;
+#if UNITY_IOS
+						Advertisement.Initialize (iOSID, false);
+#else
 						Advertisement.Initialize (androidID, false);
+#endif
 					} else {
 						Debug.Log ("Platform not supported");
 					}
@@ -396,11 +410,12 @@ public class GameAds: MonoBehaviour {
 			}
 		} else {
 			// A network whose share is used up is passed over, and the next position is tried by
-			// calling ShowAdvert again.
+			// calling ShowAdvert again, its countdown set to run out at once.
 			advertToShow++;
 			if(advertToShow > advertList.Count) {
 				advertToShow= 1;
 			}
+			curAfterTimes= 1;
 			ShowAdvert();
 		}
 	}
@@ -467,7 +482,11 @@ public class GameAds: MonoBehaviour {
 					break;
 				case "unityads":
 					{
+#if UNITY_IOS
+						string placement = iOSZoneID;
+#else
 						string placement = androidZoneID;
+#endif
 						Advertisement.Show(placement, new ShowOptions { pause = true });
 					}
 					Debug.Log("UNITYADS");

@@ -381,7 +381,10 @@ public class GameController : MonoBehaviour
 			WWW moreGamesLink = new WWW ("http://dralavo.com/mediations/MoreGames/getMoreGamesUnityAndroidXML.php", data);
 			yield return moreGamesLink;
 			Debug.Log ("Load complete");
-			moreGamesXML = moreGamesLink.text;
+			// An error answer is not kept, so the next load asks again.
+			if (string.IsNullOrEmpty (moreGamesLink.error)) {
+				moreGamesXML = moreGamesLink.text;
+			}
 		}
 		
 		XmlSerializer serializer = new XmlSerializer (typeof(MoreGames));

@@ -16,8 +16,9 @@ public class MoreGamesScroller : MonoBehaviour {
 
 	public void Setup(int count) {
 		lowerLimit= -9.679108f;
-		// Four rows fit without scrolling: with 6 apps, upperLimit is lowerLimit + 2 * 3.88947.
-		upperLimit= lowerLimit+ (count-4)*3.88947f;
+		// Four rows fit without scrolling: with 6 apps, upperLimit is lowerLimit + 2 * 3.88947, and
+		// with four or fewer it is lowerLimit.
+		upperLimit= lowerLimit+ System.Math.Max(count-4, 0)*3.88947f;
 	}
 
 	public void OnMouseDown() {

@@ -22,6 +22,8 @@ public class AdsTests
         Assert.Contains("UpdateCloseButton active False", forced);
         Assert.Contains("New version available. Tap to update.", forced);
         Assert.DoesNotContain("Chartboost: cache", forced);
+
+        Assert.DoesNotContain("FORCING UPDATE", HostRun.Run(HostRun.Player(), "wait 2", web: HostRun.Web("<number>0.9.0</number>")));
     }
 
     [Fact]
@@ -70,7 +72,7 @@ public class AdRotationTests
         GameAds.ShowAdvert();
         Assert.Equal(new[] { 1, 0, 0 }, Since(before));
         for (int i = 0; i < 18; i++) GameAds.ShowAdvert();
-        Assert.Equal(new[] { 4, 2, 3 }, Since(before));
+        Assert.Equal(new[] { 5, 2, 3 }, Since(before));
         Assert.True(AppLovin.HasPreloadedInterstitial());
 
         GameAds.removedAds = true;

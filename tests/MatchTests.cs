@@ -89,11 +89,14 @@ public class MatchTests
     public void ChatShowsThePhraseOnTheSendersSeat()
     {
         string output = HostRun.Run(HostRun.Player(), ToMatch + Ready + "click ChatHead; show ChatHead; click Phrase1; wait 0.5; show Balloon1(Clone)/Text; "
-            + "peer " + Remote + " Chat:0,1; wait 0.5; show Balloon2(Clone)/Text; click ChatHead; click Deck; show ChatHead", "remote");
+            + "peer " + Remote + " Chat:0,1; wait 0.5; show Balloon2(Clone)/Text; click ChatHead; click Deck; show ChatHead; "
+            + "click ChatHead; click Phrase5; wait 2.5; click ChatHead; click Phrase5; wait 0.5; show Balloon1(Clone)/ChatImages; peer " + Remote + " Chat:5,1; wait 0.5; show Balloon2(Clone)/ChatImages", "remote");
         Assert.Contains("isOpen=True", output);
         Assert.Contains("Nextpeer push: Chat:1,0", output);
         Assert.Contains("text \"Nice!\"", output);
         Assert.Contains("text \"Hello!\"", output);
         Assert.Contains("isOpen=False", output.Substring(output.LastIndexOf("> show ChatHead")));
+        Assert.Equal(3, output.Split("ChatImages active True in hierarchy True").Length);
+        Assert.Equal(3, output.Split("scale (2, 2, 1)").Length);
     }
 }

@@ -71,6 +71,14 @@ public class MenuTests
         Assert.Contains("ButtonContainer active True in hierarchy True at (0, 58.1, 0)", output);
         Assert.True(output.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.puzzle"), output);
         Assert.Contains("MoreGamesScreen active False", output);
+
+        string web = HostRun.Web("<number>1.0.0</number>");
+        string list = Path.Combine(web, "mediations", "MoreGames", "getMoreGamesUnityAndroidXML.php");
+        string xml = File.ReadAllText(list);
+        int fourth = xml.IndexOf("    <app>", xml.IndexOf("Mini Golf"));
+        File.WriteAllText(list, xml.Remove(fourth, xml.IndexOf("  </Games>") - fourth));
+        string three = HostRun.Run(HostRun.Player(), "wait 3; click MoreButton; wait 1; show ButtonContainer; wait 0.02; show ButtonContainer", web: web);
+        Assert.Equal(3, three.Split("ButtonContainer active True in hierarchy True at (0, 50.32, 0)").Length);
     }
 
     [Fact]
@@ -78,7 +86,7 @@ public class MenuTests
     {
         string output = HostRun.Run(HostRun.Player(), "wait 3; click DeckButton; wait 2; show BookCamera; click BookPreviousPage; wait 1; show PageText; "
             + "click BookNextPage; wait 1; click BookNextPage; wait 1; show PageText; "
-            + "click Tab2/TabButton; wait 1; show Book; click BookBurn(Clone); wait 1; show BookBurn(Clone); click BookBack" + "Button; wait 2.5; show MainMenuPlate; click DeckButton; wait 2; key Escape; wait 2.5; show Book");
+            + "click Tab2/TabButton; wait 1; show Book; click BookBurn(Clone); wait 1; show BookBurn(Clone); click BookBack" + "Button; wait 0.2; click BookNextPage; wait 2.5; show MainMenuPlate; click DeckButton; wait 2; key Escape; wait 2.5; show Book");
         Assert.Contains("BookCamera active True", output);
         Assert.Contains("text \"2/2\"", output);
         Assert.Contains("text \"1/1\"", output);
