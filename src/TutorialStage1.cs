@@ -566,6 +566,8 @@ public class TutorialStage1 : MonoBehaviour
         }
         else if (stage == 25)
         {
+            stage = 26;
+
             StartCoroutine(ShowEnemyChat(3));
 
             Invoke("DrawEnemyCardNow", 3f);

@@ -42,7 +42,8 @@ public class TutorialStage2 : MonoBehaviour {
 	
 	/// <summary>
 	/// Entry point. Awake leaves the component disabled; the DidUse* handlers and the input
-	/// handlers return early unless it is enabled.
+	/// handlers return early unless it is enabled, as TutorialMenuController.StartTutorial does
+	/// before GameController calls this.
 	/// </summary>
 	public void StartTutorial() {
 		stage = 0;

@@ -212,10 +212,12 @@ public class TutorialStage3 : MonoBehaviour
 						}
 					}
 					
-					// coinCard stays null if the hand holds no coin card, and this line then
-					// fails.
-					iTween.MoveTo(coinCard.model, iTween.Hash("position", new Vector3(5f, 60f, 0.0f), "islocal", false, "time", 0.4f));
-					iTween.RotateTo(coinCard.model, new Vector3(0, 180, 0), 0.4f);
+					// With no coin card in the hand, the popup shows with no card lifted.
+					if (coinCard != null)
+					{
+						iTween.MoveTo(coinCard.model, iTween.Hash("position", new Vector3(5f, 60f, 0.0f), "islocal", false, "time", 0.4f));
+						iTween.RotateTo(coinCard.model, new Vector3(0, 180, 0), 0.4f);
+					}
 				});
 		}
 	}
@@ -707,6 +709,12 @@ public class TutorialStage3 : MonoBehaviour
 				Invoke("EnemyEndTurn8", 1.5f);
 			}
 		}
+	}
+
+	public void EnemyPlaySkip5()
+	{
+		GameController.RecieveCommand("PlayCard:2", "456031669184949936");
+		Invoke("EnemyEndTurn8", 2.5f);
 	}
 
 	public void EnemyEndTurn8()
