@@ -571,7 +571,7 @@ public class TutorialStage3 : MonoBehaviour
 		
 		if (!iHaveSteal && enemyHasSkip)
 		{
-			Invoke("EnemyPlaySkip3", 1.5f);
+			Invoke("EnemyPlaySkip6", 1.5f);
 		}
 		else
 		{
@@ -591,6 +591,12 @@ public class TutorialStage3 : MonoBehaviour
 				Invoke("EnemyEndTurn6", 1.5f);
 			}
 		}
+	}
+
+	public void EnemyPlaySkip6()
+	{
+		GameController.RecieveCommand("PlayCard:2", "456031669184949936");
+		Invoke("EnemyEndTurn6", 2.5f);
 	}
 
 	public void EnemyEndTurn6()
