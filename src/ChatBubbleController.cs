@@ -82,8 +82,8 @@ public class ChatBubbleController : MonoBehaviour
 
         if (instance.activePhrase[player] != null)
         {
-            // A new bubble replaces the old one. The old one is only hidden, and its own coroutine
-            // then skips it through the activeSelf checks.
+            // A new bubble replaces the old one. The old one is only hidden; its own coroutine
+            // then skips its tweens through the activeSelf checks and destroys it at the end.
             instance.activePhrase[player].SetActive(false);
         }
 
