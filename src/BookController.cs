@@ -79,7 +79,7 @@ public class BookController : MonoBehaviour {
         {
             // Each copy takes its slot's world position and rotation and then hangs from the book
             // itself.
-            cardDownPositions.Add(Instantiate(cardPositions[i], cardPositions[i].transform.position, cardPositions[i].transform.rotation) as GameObject);
+            cardDownPositions.Add(Instantiate(cardPositions[i], cardPositions[i].transform.position, cardPositions[i].transform.rotation));
             cardDownPositions[i].transform.parent = transform;
             cardDefaultPositions.Add(cardDownPositions[i].transform.localPosition);
         }
@@ -97,7 +97,7 @@ public class BookController : MonoBehaviour {
                     // Overwrites the prefab reference with the spawned instance, so later code
                     // always moves the instance. cardDownPositions[i] must exist for every card
                     // index i.
-                    tabCards[j].pages[p].cards[i] = Instantiate(tabCards[j].pages[p].cards[i], cardDownPositions[i].transform.position, cardDownPositions[i].transform.rotation) as GameObject;
+                    tabCards[j].pages[p].cards[i] = Instantiate(tabCards[j].pages[p].cards[i], cardDownPositions[i].transform.position, cardDownPositions[i].transform.rotation);
                     tabCards[j].pages[p].cards[i].transform.localScale = new Vector3(1.7f, 1.7f, 1.7f);
 
                     Quaternion v = tabCards[j].pages[p].cards[i].transform.localRotation;

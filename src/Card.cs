@@ -21,11 +21,11 @@ public class Card : IComparable
 		// If a variation has no prefab, this falls back to variation 0 of the same type.
 		if (Deck.cardFactory[(int)type, variation] != null)
 		{
-			model = (GameObject) MonoBehaviour.Instantiate(Deck.cardFactory[(int)type, variation]);
+			model = MonoBehaviour.Instantiate(Deck.cardFactory[(int)type, variation]);
 		}
 		else
 		{
-			model = (GameObject) MonoBehaviour.Instantiate(Deck.cardFactory[(int)type, 0]);
+			model = MonoBehaviour.Instantiate(Deck.cardFactory[(int)type, 0]);
 		}
 		
 		model.tag = "Card";
@@ -55,13 +55,11 @@ public class Card : IComparable
 		// Cards sort by type first, then by variation.
 		Card c = obj as Card;
 		
-		int type1 = (int) type;
-		int type2 = (int) c.type;
-		if (type1 < type2)
+		if (type < c.type)
 		{
 			return -1;
 		}
-		else if (type1 > type2)
+		else if (type > c.type)
 		{
 			return 1;
 		}
@@ -415,7 +413,7 @@ public class Card : IComparable
 							
 							var playerId = hand.player.localId + 1;
 							
-							var effect = (GameObject) MonoBehaviour.Instantiate(GameController.instance.AttackCardEffect);
+							var effect = MonoBehaviour.Instantiate(GameController.instance.AttackCardEffect);
 							effect.transform.position = new Vector3(GameObject.Find("Player" + playerId).transform.FindChild("Plane").transform.position.x/5,63,GameObject.Find("Player" + playerId).transform.FindChild("Plane").transform.position.z/5);
 						}
 						else
@@ -423,7 +421,7 @@ public class Card : IComparable
 							player.cardDraws++;
 							
 							var playerId = player.localId + 1;
-							var effect = (GameObject) MonoBehaviour.Instantiate(GameController.instance.AttackCardEffect);
+							var effect = MonoBehaviour.Instantiate(GameController.instance.AttackCardEffect);
 							effect.transform.position = new Vector3(GameObject.Find("Player" + playerId).transform.FindChild("Plane").transform.position.x/2,63,GameObject.Find("Player" + playerId).transform.FindChild("Plane").transform.position.z/2);
 						}
 					}
@@ -678,7 +676,7 @@ public class Card : IComparable
 		{
 			// Runs after the 0.5 second move finishes. The model can already be destroyed by then,
 			// hence the null check.
-			var fire = MonoBehaviour.Instantiate(GameController.instance.CardsBurnPrefab,model.transform.position,model.transform.rotation) as GameObject;
+			var fire = MonoBehaviour.Instantiate(GameController.instance.CardsBurnPrefab,model.transform.position,model.transform.rotation);
 			fire.transform.localScale = model.transform.localScale;
 			fire.transform.position = new Vector3(fire.transform.position.x,fire.transform.position.y+0.2f,fire.transform.position.z);
 			SoundManager.PlaySound(SoundManager.instance.burnEffect,0,0);
@@ -756,7 +754,7 @@ public class Card : IComparable
 		
 		if (dummy == null)
 		{
-			var cardUse = MonoBehaviour.Instantiate(GameController.instance.CardsUsePrefab,model.transform.position,model.transform.rotation) as GameObject;
+			var cardUse = MonoBehaviour.Instantiate(GameController.instance.CardsUsePrefab,model.transform.position,model.transform.rotation);
 			DelayedCall.call(2f, RemoveCardUseAnimation,cardUse);
 			
 			SoundManager.PlaySound(SoundManager.instance.cardUseEffect);

@@ -68,7 +68,7 @@ public class ChatBubbleClick : MonoBehaviour
         GameObject playerPhrase = ChatBubbleController.instance.playerBaloons[0];
 
         GameObject newPhrase = Instantiate(playerPhrase, playerPhrase.transform.position,
-            playerPhrase.transform.rotation) as GameObject;
+            playerPhrase.transform.rotation);
 
         newPhrase.SetActive(true);
 

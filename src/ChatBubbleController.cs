@@ -76,7 +76,7 @@ public class ChatBubbleController : MonoBehaviour
     {
         GameObject playerPhrase = instance.playerBaloons[player];
         GameObject newPhrase = Instantiate(playerPhrase, playerPhrase.transform.position,
-            playerPhrase.transform.rotation) as GameObject;
+            playerPhrase.transform.rotation);
 
         newPhrase.SetActive(true);
 

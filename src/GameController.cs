@@ -120,10 +120,10 @@ public class GameController : MonoBehaviour
 			DailyBonusObject.SetActive(false);
 			curNetworkTime = new NetworkTime();
 		}	
-		popups[0] = (GameObject) Instantiate(popups[0]);
-		popups[1] = (GameObject) Instantiate(popups[1]);
-		popups[2] = (GameObject) Instantiate(popups[2]);
-		popups[3] = (GameObject) Instantiate(popups[3]);
+		popups[0] = Instantiate(popups[0]);
+		popups[1] = Instantiate(popups[1]);
+		popups[2] = Instantiate(popups[2]);
+		popups[3] = Instantiate(popups[3]);
 		popups[0].SetActive(false);
 		popups[1].SetActive(false);
 		popups[2].SetActive(false);
@@ -863,7 +863,7 @@ public class GameController : MonoBehaviour
 			{
 				instance.players[id].cardDraws+=1;
 				int localPId = instance.players[id].localId+1;
-				GameObject go = GameObject.Instantiate(instance.AttackCardEffect) as GameObject;
+				GameObject go = GameObject.Instantiate(instance.AttackCardEffect);
 				if(id==instance.playerId)	
 				{
 					go.transform.position = new Vector3(GameObject.Find("Player"+localPId).transform.FindChild("Plane").transform.position.x/5, 63, GameObject.Find("Player"+localPId).transform.FindChild("Plane").transform.position.z/5);
@@ -884,7 +884,7 @@ public class GameController : MonoBehaviour
 						GameObject.Find ("DrawCards_InfoPlate").GetComponent<Animator> ().SetInteger ("draws",instance.players[i].cardDraws);
 
 						int localPId = instance.players[i].localId+1;
-						GameObject go = GameObject.Instantiate(instance.AttackCardEffect) as GameObject;
+						GameObject go = GameObject.Instantiate(instance.AttackCardEffect);
 						if(i==instance.playerId)	
 						{
 							go.transform.position = new Vector3(GameObject.Find("Player"+localPId).transform.FindChild("Plane").transform.position.x/5, 63, GameObject.Find("Player"+localPId).transform.FindChild("Plane").transform.position.z/5);
@@ -896,7 +896,7 @@ public class GameController : MonoBehaviour
 					}
 					for(int j=0;j<instance.players[i].hand.cards.Count;j++)
 					{
-						if((int)instance.players[i].hand.cards[j].type == (int)CardType.ATTACK)
+						if(instance.players[i].hand.cards[j].type == CardType.ATTACK)
 						{
 							instance.players[i].hand.cards[j].PlayCard();
 							HistoryController.instance.AddEntry(instance.players[i],instance.players[i].hand.cards[j],instance.players[id]);
@@ -931,7 +931,7 @@ public class GameController : MonoBehaviour
 			{
 				instance.players[id].cardDraws+=1;
 				int localPId = instance.players[id].localId+1;
-				GameObject go = GameObject.Instantiate(instance.AttackCardEffect) as GameObject;
+				GameObject go = GameObject.Instantiate(instance.AttackCardEffect);
 				if(id==instance.playerId)	
 				{
 					go.transform.position = new Vector3(GameObject.Find("Player"+localPId).transform.FindChild("Plane").transform.position.x/5, 63, GameObject.Find("Player"+localPId).transform.FindChild("Plane").transform.position.z/5);
@@ -952,7 +952,7 @@ public class GameController : MonoBehaviour
 						GameObject.Find ("DrawCards_InfoPlate").GetComponent<Animator> ().SetInteger ("draws",instance.players[i].cardDraws);
 
 						int localPId = instance.players[i].localId+1;
-						GameObject go = GameObject.Instantiate(instance.AttackCardEffect) as GameObject;
+						GameObject go = GameObject.Instantiate(instance.AttackCardEffect);
 						if(i==instance.playerId)	
 						{
 							go.transform.position = new Vector3(GameObject.Find("Player"+localPId).transform.FindChild("Plane").transform.position.x/5, 63, GameObject.Find("Player"+localPId).transform.FindChild("Plane").transform.position.z/5);

@@ -112,7 +112,7 @@ public class Hand  {
                 }
                 
                 newRotation.eulerAngles = rotationVector;
-                cardDelta -= (float)(howMany - 3) * 0.6f;
+                cardDelta -= (howMany - 3) * 0.6f;
             }
 
             // Seats with localId above 1 spread along x, the others along z; the fan's curve is

@@ -23,7 +23,7 @@ public class MoreGamesScreen : MonoBehaviour {
 		this.gameObject.SetActive(true);
 		buttons= new List<GameObject>();
 		for(int a=0; a<data.Apps.Length; a++) {
-			buttons.Add((GameObject) Instantiate(buttonPrefab));
+			buttons.Add(Instantiate(buttonPrefab));
 			buttons[a].transform.parent= buttonContainer.transform;
 			// Rows sit 3.88947 units apart, the same step the scroller uses for its limits; the
 			// third app (a = 2) sits at y 19.43932 - 7.77894.

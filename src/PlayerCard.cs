@@ -331,7 +331,7 @@ public class PlayerCard {
                         GameObject.Find("DrawCards_InfoPlate").GetComponent<Animator>().SetInteger("draws", cardDraws);
 
                         int t = localId + 1;
-                        GameObject obj = (GameObject)GameObject.Instantiate(GameController.instance.AttackCardEffect);
+                        GameObject obj = GameObject.Instantiate(GameController.instance.AttackCardEffect);
                         obj.transform.position = new Vector3(GameObject.Find("Player" + t).transform.FindChild("Plane").transform.position.x / 5, 63, GameObject.Find("Player" + t).transform.FindChild("Plane").transform.position.z / 5);
                     }
                     else
@@ -339,7 +339,7 @@ public class PlayerCard {
                         targetPlayer.cardDraws++;
 
                         int t = targetPlayer.localId + 1;
-                        GameObject obj = (GameObject)GameObject.Instantiate(GameController.instance.AttackCardEffect);
+                        GameObject obj = GameObject.Instantiate(GameController.instance.AttackCardEffect);
                         obj.transform.position = new Vector3(GameObject.Find("Player" + t).transform.FindChild("Plane").transform.position.x / 2, 63, GameObject.Find("Player" + t).transform.FindChild("Plane").transform.position.z / 2);
                     }
 
@@ -828,7 +828,7 @@ public class PlayerCard {
         GameController.instance.playerAvatars[localId].SetActive(false);
 
         //Explode effect
-        GameObject exp = (GameObject)(GameObject.Instantiate(GameController.instance.AvatarBlow, GameController.instance.playerAvatars[localId].transform.position, GameController.instance.playerAvatars[localId].transform.rotation));
+        GameObject exp = GameObject.Instantiate(GameController.instance.AvatarBlow, GameController.instance.playerAvatars[localId].transform.position, GameController.instance.playerAvatars[localId].transform.rotation);
         GameObject.Destroy(exp, 5);
         SoundManager.PlaySound(SoundManager.instance.explosionEffect, 1, 0);
         // The label is turned around on the Avatar_2 seat so the text faces the camera.

@@ -208,7 +208,7 @@ public class StoreControll : MonoBehaviour
 
         for (int i = 0; i < items.Count; i++)
         {
-            MarketItem mi = (MarketItem)items[i];
+            MarketItem mi = items[i];
             switch (mi.ProductId)
             {
                 case "coins_50_prod_id":

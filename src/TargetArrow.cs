@@ -54,7 +54,7 @@ public class TargetArrow : MonoBehaviour {
 	}
 
 	void SpawnBlockPart() {
-		GameObject s = Instantiate(blockPrefab) as GameObject;
+		GameObject s = Instantiate(blockPrefab);
 		// New blocks start fully transparent at the path's start.
 		s.GetComponentInChildren<Renderer>().material.color = new Color(1, 1, 1, 0f);
 		s.transform.position = path[0];
