@@ -190,8 +190,7 @@ public class CardClick : MonoBehaviour
             {
                 // The collider is enlarged while selected so the pointer stays over the card
                 // during a drag. BackToHand restores it to 20 x 12.
-                Vector3 newSize = new Vector3(40, 0.55f, 8);
-                (gameObject.GetComponent<Collider>() as BoxCollider).size = newSize;
+                (gameObject.GetComponent<Collider>() as BoxCollider).size = new Vector3(40, 0.55f, 8);
             }
 
             if (card.hand != null && card.hand.active && !isDuplicating)
@@ -303,8 +302,7 @@ public class CardClick : MonoBehaviour
 
         if (card.type != CardType.EXPLOSION)
         {
-            Vector3 newSize = new Vector3(20, 0.55f, 12);
-            (gameObject.GetComponent<Collider>() as BoxCollider).size = newSize;
+            (gameObject.GetComponent<Collider>() as BoxCollider).size = new Vector3(20, 0.55f, 12);
         }
 
         if (card.hand.player.activeCard == card)

@@ -203,8 +203,6 @@ public class Deck : MonoBehaviour {
 			}
         }else
         {
-            // Read but not used in the shown code.
-            int order = PlayerPrefs.GetInt("tutorialState",0);
             int[] deckOrder = tutorialGameDeck;
 
             switch(TutorialMenuController.curStage)

@@ -28,8 +28,7 @@ public class DelayedCall : MonoBehaviour
     /// </summary>
     public static void call(float delay, System.Action<object> funcToCall, object param = null)
     {
-        DCall dCall = new DCall(delay, funcToCall, param);
-        calls.Add(dCall);
+        calls.Add(new DCall(delay, funcToCall, param));
     }
 
     void FixedUpdate()

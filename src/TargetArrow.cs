@@ -44,8 +44,7 @@ public class TargetArrow : MonoBehaviour {
 		path[2].y += 10;
 		path[3].y += 8; 
 		path[4].y += 5;
-		float dis = iTween.PathLength(path);
-		oldDistance = dis;
+		oldDistance = iTween.PathLength(path);
 		SpawnBlockPart();
 
 		ArrowPointer.GetComponent<Renderer>().enabled = false;

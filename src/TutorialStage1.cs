@@ -438,8 +438,7 @@ public class TutorialStage1 : MonoBehaviour
         {
             if (GameController.instance.players[0].hand.cards[i].type == CardType.FUTURE)
             {
-                Collider coll = GameController.instance.players[0].hand.cards[i].model.GetComponent<Collider>();
-                coll.enabled = true;
+                GameController.instance.players[0].hand.cards[i].model.GetComponent<Collider>().enabled = true;
 
                 break;
             }
@@ -550,7 +549,7 @@ public class TutorialStage1 : MonoBehaviour
         {
             stage = 11;
 
-            Card enemyDrawnCard = GameController.instance.deck.DrawCard(GameController.instance.players[1], true);
+            GameController.instance.deck.DrawCard(GameController.instance.players[1], true);
             GameController.instance.players[1].SortHand(null);
 
             Invoke("EnemySayStrong", 1.5f);
@@ -559,7 +558,7 @@ public class TutorialStage1 : MonoBehaviour
         {
             stage = 19;
 
-            Card enemyDrawnCard = GameController.instance.deck.DrawCard(GameController.instance.players[1], true);
+            GameController.instance.deck.DrawCard(GameController.instance.players[1], true);
             GameController.instance.players[1].SortHand(null);
 
             Invoke("EnemyUseAttack", 2f);

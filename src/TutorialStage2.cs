@@ -119,7 +119,7 @@ public class TutorialStage2 : MonoBehaviour {
 	}
 	
 	public void EnemyDrawCard() {
-		Card drawned = GameController.instance.deck.DrawCard (GameController.instance.players [1], true);
+		GameController.instance.deck.DrawCard (GameController.instance.players [1], true);
 		GameController.instance.players [1].SortHand ();
 
 		Invoke ("EnemyEndTurn", 1.5f);
@@ -184,7 +184,7 @@ public class TutorialStage2 : MonoBehaviour {
 	}
 	
 	public void EnemyDrawCard2() {
-		Card drawned = GameController.instance.deck.DrawCard (GameController.instance.players [1], true);
+		GameController.instance.deck.DrawCard (GameController.instance.players [1], true);
 		GameController.instance.players [1].SortHand ();
 		
 		Invoke ("EnemySayCheck", 2.5f);
@@ -263,7 +263,7 @@ public class TutorialStage2 : MonoBehaviour {
 	}
 
 	public void EnemyDrawSkip() {
-		Card drawned = GameController.instance.deck.DrawCard (GameController.instance.players [1], true);
+		GameController.instance.deck.DrawCard (GameController.instance.players [1], true);
 		GameController.instance.players [1].SortHand ();
 		
 		Invoke ("EnemyUseAttack", 1.5f);

@@ -234,7 +234,7 @@ public class TutorialStage3 : MonoBehaviour
 
 	public void EnemyDraw1()
 	{
-		Card drawnCard = GameController.instance.deck.DrawCard(GameController.instance.players[1], true);
+		GameController.instance.deck.DrawCard(GameController.instance.players[1], true);
 		GameController.instance.players[1].SortHand();
 
 		Invoke("EnemyEndTurn1", 1.5f);
@@ -294,7 +294,7 @@ public class TutorialStage3 : MonoBehaviour
 
 	public void EnemyDraw2()
 	{
-		Card drawnCard = GameController.instance.deck.DrawCard(GameController.instance.players[1], true);
+		GameController.instance.deck.DrawCard(GameController.instance.players[1], true);
 		GameController.instance.players[1].SortHand();
 
 		Invoke("EnemyEndTurn2", 1.5f);
