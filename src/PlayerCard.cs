@@ -891,16 +891,119 @@ public class PlayerCard {
     {
         Debug.Log("AI TURN");
 
-        try
-        {
-            nextCards = new List<Card>();
+        nextCards = new List<Card>();
 
-            yield return new WaitForSeconds(2);
+        yield return new WaitForSeconds(2);
+
+        if (isDead || GameController.instance.gameOver) yield break;
+
+        //Draw a card if more than half
+        if ((float)GameController.instance.deck.cards.Count / GameController.instance.deck.sizeOfDeck > 0.5)
+        {
+            Card drawnCard = GameController.instance.deck.DrawCard(this);
+
+            if (drawnCard.type == CardType.EXPLOSION)
+            {
+                drawnCard.PlayCard();
+                yield return new WaitForSeconds(3.5f);
+            }
+            else
+            {
+                yield return new WaitForSeconds(1);
+            }
 
             if (isDead || GameController.instance.gameOver) yield break;
 
-            //Draw a card if more than half
-            if ((float)GameController.instance.deck.cards.Count / GameController.instance.deck.sizeOfDeck > 0.5)
+            // Next(0, 100) returns 0 to 99, so <= 50 is a 51% chance. In the same way 70, 20
+            // and 40 give 71%, 21% and 41%.
+            int random = new System.Random().Next(0, 100);
+            if (random <= 50)
+            {
+                yield return new WaitForSeconds(UseOffense());
+            }
+
+            random = new System.Random().Next(0, 100);
+            if (random <= 70)
+            {
+                yield return new WaitForSeconds(UseShuffle());
+            }
+
+            random = new System.Random().Next(0, 100);
+            if (random <= 20)
+            {
+                yield return new WaitForSeconds(UseSeeTheFuture());
+            }
+
+            if (cardDraws > 0)
+            {
+                random = new System.Random().Next(0, 100);
+                if (random <= 40)
+                {
+                    yield return new WaitForSeconds(UseSkip());
+                }
+            }
+
+            if (isDead || GameController.instance.gameOver) yield break;
+
+            GameController.instance.NextTurn();
+        }
+        else
+        {
+
+            yield return new WaitForSeconds(UseOffense());
+            if (isDead || GameController.instance.gameOver) yield break;
+            yield return new WaitForSeconds(UseSeeTheFuture());
+            if (isDead || GameController.instance.gameOver) yield break;
+
+            // UseSeeTheFuture adds up to three cards at once, as many as the deck holds.
+            if (nextCards.Count > 0)
+            {
+                if (nextCards[0].type == CardType.EXPLOSION)
+                {
+                    float skipDelay = UseSkip();
+                    yield return new WaitForSeconds(skipDelay);
+                    // A shuffle is only tried when no skip card was played, as a skip returns
+                    // a nonzero delay.
+                    if (skipDelay == 0)
+                    {
+                        yield return new WaitForSeconds(UseShuffle());
+                    }
+
+                }
+                else if (nextCards.Count > 1 && nextCards[1].type == CardType.EXPLOSION && cardDraws > 1)
+                {
+                    yield return new WaitForSeconds(UseShuffle());
+                }
+                else if (nextCards.Count > 2 && nextCards[2].type == CardType.EXPLOSION && cardDraws > 2)
+                {
+                    yield return new WaitForSeconds(UseShuffle());
+                }
+            }
+            else
+            {
+                int random = new System.Random().Next(0, 100);
+                float shuffleUse = 0;
+                if (random <= 70)
+                {
+                    shuffleUse = UseShuffle();
+                    yield return new WaitForSeconds(shuffleUse);
+                }
+
+                if (shuffleUse == 0)
+                {
+                    random = new System.Random().Next(0, 100);
+                    // Skip chance grows as the deck shrinks. With 8 cards left it is (13 - 8)
+                    // * 10 = 50, a 51% chance. With 13 or more cards it never happens, and
+                    // with 3 or fewer it always does.
+                    if (random <= (13 - GameController.instance.deck.cards.Count) * 10)
+                    {
+                        yield return new WaitForSeconds(UseSkip());
+                    }
+                }
+            }
+
+            if (isDead || GameController.instance.gameOver) yield break;
+            if (cardDraws > 0)
             {
                 Card drawnCard = GameController.instance.deck.DrawCard(this);
 
@@ -915,142 +1018,35 @@ public class PlayerCard {
                 }
 
                 if (isDead || GameController.instance.gameOver) yield break;
-
-                // Next(0, 100) returns 0 to 99, so <= 50 is a 51% chance. In the same way 70, 20
-                // and 40 give 71%, 21% and 41%.
-                int random = new System.Random().Next(0, 100);
-                if (random <= 50)
-                {
-                    yield return new WaitForSeconds(UseOffense());
-                }
-
-                random = new System.Random().Next(0, 100);
-                if (random <= 70)
-                {
-                    yield return new WaitForSeconds(UseShuffle());
-                }
-
-                random = new System.Random().Next(0, 100);
-                if (random <= 20)
-                {
-                    yield return new WaitForSeconds(UseSeeTheFuture());
-                }
-
-                if (cardDraws > 0)
-                {
-                    random = new System.Random().Next(0, 100);
-                    if (random <= 40)
-                    {
-                        yield return new WaitForSeconds(UseSkip());
-                    }
-                }
-
-                if (isDead || GameController.instance.gameOver) yield break;
-
-                GameController.instance.NextTurn();
             }
-            else
+
+
+            yield return new WaitForSeconds(UseOffense());
+            if (isDead || GameController.instance.gameOver) yield break;
+
+
+            // With no peek, a skip is used blindly. After a peek it is used only when the top
+            // card explodes.
+            if (cardDraws > 0)
             {
-
-                yield return new WaitForSeconds(UseOffense());
-                if (isDead || GameController.instance.gameOver) yield break;
-                yield return new WaitForSeconds(UseSeeTheFuture());
-                if (isDead || GameController.instance.gameOver) yield break;
-
-                // UseSeeTheFuture adds up to three cards at once, as many as the deck holds.
                 if (nextCards.Count > 0)
                 {
                     if (nextCards[0].type == CardType.EXPLOSION)
                     {
-                        float skipDelay = UseSkip();
-                        yield return new WaitForSeconds(skipDelay);
-                        // A shuffle is only tried when no skip card was played, as a skip returns
-                        // a nonzero delay.
-                        if (skipDelay == 0)
-                        {
-                            yield return new WaitForSeconds(UseShuffle());
-                        }
-
-                    }
-                    else if (nextCards.Count > 1 && nextCards[1].type == CardType.EXPLOSION && cardDraws > 1)
-                    {
-                        yield return new WaitForSeconds(UseShuffle());
-                    }
-                    else if (nextCards.Count > 2 && nextCards[2].type == CardType.EXPLOSION && cardDraws > 2)
-                    {
-                        yield return new WaitForSeconds(UseShuffle());
+                        yield return new WaitForSeconds(UseSkip());
                     }
                 }
                 else
                 {
-                    int random = new System.Random().Next(0, 100);
-                    float shuffleUse = 0;
-                    if (random <= 70)
-                    {
-                        shuffleUse = UseShuffle();
-                        yield return new WaitForSeconds(shuffleUse);
-                    }
-
-                    if (shuffleUse == 0)
-                    {
-                        random = new System.Random().Next(0, 100);
-                        // Skip chance grows as the deck shrinks. With 8 cards left it is (13 - 8)
-                        // * 10 = 50, a 51% chance. With 13 or more cards it never happens, and
-                        // with 3 or fewer it always does.
-                        if (random <= (13 - GameController.instance.deck.cards.Count) * 10)
-                        {
-                            yield return new WaitForSeconds(UseSkip());
-                        }
-                    }
+                    yield return new WaitForSeconds(UseSkip());
                 }
-
-                if (isDead || GameController.instance.gameOver) yield break;
-                if (cardDraws > 0)
-                {
-                    Card drawnCard = GameController.instance.deck.DrawCard(this);
-
-                    if (drawnCard.type == CardType.EXPLOSION)
-                    {
-                        drawnCard.PlayCard();
-                        yield return new WaitForSeconds(3.5f);
-                    }
-                    else
-                    {
-                        yield return new WaitForSeconds(1);
-                    }
-
-                    if (isDead || GameController.instance.gameOver) yield break;
-                }
-
-
-                yield return new WaitForSeconds(UseOffense());
-                if (isDead || GameController.instance.gameOver) yield break;
-
-
-                // With no peek, a skip is used blindly. After a peek it is used only when the top
-                // card explodes.
-                if (cardDraws > 0)
-                {
-                    if (nextCards.Count > 0)
-                    {
-                        if (nextCards[0].type == CardType.EXPLOSION)
-                        {
-                            yield return new WaitForSeconds(UseSkip());
-                        }
-                    }
-                    else
-                    {
-                        yield return new WaitForSeconds(UseSkip());
-                    }
-                }
-
-                if (isDead || GameController.instance.gameOver) yield break;
-                yield return new WaitForSeconds(UseOffense());
-                GameController.instance.NextTurn();
             }
-            yield break;
+
+            if (isDead || GameController.instance.gameOver) yield break;
+            yield return new WaitForSeconds(UseOffense());
+            GameController.instance.NextTurn();
         }
-        finally { }
+        yield break;
     }
 
     /// <summary>
