@@ -207,7 +207,7 @@ public class Card : IComparable
 		}
 	}
 	
-	public void PlayCard(System.Object dummy = null)
+	public void PlayCard(System.Object info = null)
 	{
 		// isPlayed guards against a second call, for example a click racing with a scheduled
 		// PlayCard, so a card cannot be played twice.
@@ -350,9 +350,9 @@ public class Card : IComparable
 			
 			case CardType.STEAL:
 				PlayCardAnimation();
-				// A non-null dummy marks a play where the card is removed early, at 0.8 seconds
+				// A non-null info marks a play where the card is removed early, at 0.8 seconds
 				// instead of 2.
-				if (dummy != null)
+				if (info != null)
 				{
 					DelayedCall.call(0.8f, RemoveCard);
 				}
@@ -365,7 +365,7 @@ public class Card : IComparable
 			case CardType.DUPLICATE:
 				PlayCardAnimation();
 				DelayedCall.call(2f, ReturnDuplicateToHand);
-				DelayedCall.call(4f, ReturnNewCard, dummy);
+				DelayedCall.call(4f, ReturnNewCard, info);
 				SoundManager.PlaySound(SoundManager.instance.duplicateEffect);
 				HistoryController.instance.AddEntry(hand.player,this);
 				break;
@@ -566,7 +566,7 @@ public class Card : IComparable
 							defuse2 = true;
 							c.isGonnaPlay = true;
 							DelayedCall.call(1f, c.PlayCard);
-							// Unlike EXPLOSION, the bomb is removed with a null dummy, so it is
+							// Unlike EXPLOSION, the bomb is removed with a null info, so it is
 							// destroyed with the use effect rather than returned to the deck.
 							DelayedCall.call(2f, RemoveCard);
 							break;
@@ -613,13 +613,13 @@ public class Card : IComparable
 		Debug.Log("BACK TO HAND");
 	}
 	
-	public void ReturnNewCard(System.Object dummy = null)
+	public void ReturnNewCard(System.Object info = null)
 	{
-		// dummy must be a List<object> holding the new card's type index first and its variation
+		// info must be a List<object> holding the new card's type index first and its variation
 		// second. The type is 0-based here, and the +1 below matches the Card constructor, which
 		// subtracts 1.
-		CardType newType = (CardType) (int) (dummy as System.Collections.Generic.List<System.Object>)[0];
-		int newVar = (int)(dummy as System.Collections.Generic.List<System.Object>)[1];
+		CardType newType = (CardType) (int) (info as System.Collections.Generic.List<System.Object>)[0];
+		int newVar = (int)(info as System.Collections.Generic.List<System.Object>)[1];
 		
 		Card c = new Card((int) newType + 1, newVar);
 		c.model.transform.position = model.transform.position;
@@ -634,7 +634,7 @@ public class Card : IComparable
 		
 		DelayedCall.call(0.3f,hand.player.SortHand); 
 		
-		// A dummy of 0 removes this card without the use effect or a sort, because the sort is
+		// An info of 0 removes this card without the use effect or a sort, because the sort is
 		// already scheduled above.
 		RemoveCard(0);
 		Debug.Log("REMOVE CARD");
@@ -735,14 +735,14 @@ public class Card : IComparable
 			"easetype", "linear"));
 	}
 	
-	public void RemoveCard(System.Object dummy = null)
+	public void RemoveCard(System.Object info = null)
 	{
 		if (model == null) return;
 		
-		// A 10 only means "return to deck" for EXPLOSION cards. Any non-null dummy still
+		// A 10 only means "return to deck" for EXPLOSION cards. Any non-null info still
 		// suppresses the use effect, the sound, re-enabling the hand and the sort. The (int) unbox
-		// requires every non-null dummy passed here to be a boxed int.
-		if (dummy != null && (int) dummy == 10 && type == CardType.EXPLOSION)
+		// requires every non-null info passed here to be a boxed int.
+		if (info != null && (int) info == 10 && type == CardType.EXPLOSION)
 		{
 			Debug.Log("Removing Exploding card...");
 			GameController.instance.deck.ReturnExplosion(this);
@@ -752,7 +752,7 @@ public class Card : IComparable
 			}
 		}
 		
-		if (dummy == null)
+		if (info == null)
 		{
 			var cardUse = MonoBehaviour.Instantiate(GameController.instance.CardsUsePrefab,model.transform.position,model.transform.rotation);
 			DelayedCall.call(2f, RemoveCardUseAnimation,cardUse);
@@ -774,7 +774,7 @@ public class Card : IComparable
 				hand.cards.Remove(this);
 			}
 			
-			if (dummy == null)
+			if (info == null)
 			{
 				hand.SortHand();
 			}

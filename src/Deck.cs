@@ -375,13 +375,13 @@ public class Deck : MonoBehaviour {
     /// Gives the player the first two non-explosion cards from the top; explosions are skipped
     /// over, not drawn. Fewer than two are given if the deck runs out.
     /// </summary>
-    public void PlayDrawCard(object dummy = null)
+    public void PlayDrawCard(object info = null)
     {
         int hasDrawn = 0;
         int i = 0;
         // The argument is expected to be a PlayerCard; any other object yields null and the loop
         // would fail on player.hand.
-        PlayerCard player = dummy as PlayerCard;
+        PlayerCard player = info as PlayerCard;
 
         if (cards == null)
         {

@@ -805,10 +805,10 @@ public class GameController : MonoBehaviour
 			break;
 		case "DuplicateCard":
 			CardType type3 = (CardType)int.Parse(command.Substring(command.IndexOf(":") + 1,1));
-			int duplicateChance = int.Parse(command.Substring(command.IndexOf(",") + 1));
-			List<object> gp = new List<object>();
-			gp.Add(type3);
-			gp.Add(duplicateChance);
+			int variation = int.Parse(command.Substring(command.IndexOf(",") + 1));
+			List<object> cardInfo = new List<object>();
+			cardInfo.Add(type3);
+			cardInfo.Add(variation);
 			for(int i=0;i<instance.players.Length;i++)
 			{
 				if(instance.players[i].nextPeerId == player)
@@ -817,7 +817,7 @@ public class GameController : MonoBehaviour
 					{
 						if(instance.players[i].hand.cards[j].type == CardType.DUPLICATE)
 						{
-							instance.players[i].hand.cards[j].PlayCard(gp);
+							instance.players[i].hand.cards[j].PlayCard(cardInfo);
 							return;
 						}
 					}
@@ -1248,12 +1248,12 @@ public class GameController : MonoBehaviour
 					if(instance.players[info].hand.cards[i].type == type3)
 					{
 						Card cloneCard = instance.players[info].hand.cards[i];
-						Card stolenCard = new Card((int)cloneCard.type+1,cloneCard.variation);
+						Card newCard = new Card((int)cloneCard.type+1,cloneCard.variation);
 						int localid = instance.players[info].hand.player.localId+1;
 						Transform position = GameObject.Find("Player"+localid).transform.FindChild("Plane").transform;
-						stolenCard.model.transform.position = position.position;
-						stolenCard.model.transform.rotation = position.rotation;
-						stolenCard.model.transform.localScale = cloneCard.model.transform.localScale;
+						newCard.model.transform.position = position.position;
+						newCard.model.transform.rotation = position.rotation;
+						newCard.model.transform.localScale = cloneCard.model.transform.localScale;
 						
 						for(int i2=0;i2<instance.players.Length;i2++)
 						{
@@ -1269,8 +1269,8 @@ public class GameController : MonoBehaviour
 									}
 								}
 								
-								stolenCard.hand = instance.players[i2].hand;
-								instance.players[i2].hand.cards.Add(stolenCard);
+								newCard.hand = instance.players[i2].hand;
+								instance.players[i2].hand.cards.Add(newCard);
 								instance.players[i2].SortHand();
 							}
 						}

@@ -731,7 +731,7 @@ public class PlayerCard {
     }
 
     //handle if player is dead:
-    public void RemovePlayer(object dummy = null)
+    public void RemovePlayer(object reason = null)
     {
         // Explode also schedules this, so the guard keeps activePlayers from dropping twice.
         if (isDead) return;
@@ -750,7 +750,7 @@ public class PlayerCard {
         GameController.instance.playerAvatars[localId].SetActive(false);
 
         //when dying into explosion
-        if (dummy == null)
+        if (reason == null)
         {
             GameController.instance.activePlayers--;
             if (GameController.instance.activePlayers == 1 )
@@ -772,7 +772,7 @@ public class PlayerCard {
             }
         }
         //when leaving the match
-        else if (dummy == "left")
+        else if (reason == "left")
         {
             GameController.instance.activePlayers--;
 
@@ -802,7 +802,7 @@ public class PlayerCard {
         }
 
         //quitting the match
-        else if (dummy == "quit")
+        else if (reason == "quit")
         {
             GameController.instance.activePlayers--;
             //next player if it is quiting player's turn

@@ -421,13 +421,12 @@ public class TutorialStage3 : MonoBehaviour
 
 	public void EnemyDraw4()
 	{
-		// Despite its name this flag tracks whether the player holds a SKIP card.
-		bool iHaveSteal = false;
+		bool iHaveSkip = false;
 		for (int i=0; i<GameController.instance.players[0].hand.cards.Count; i++)
 		{
 			if (GameController.instance.players[0].hand.cards[i].type == CardType.SKIP)
 			{
-				iHaveSteal = true;
+				iHaveSkip = true;
 				break;
 			}
 		}
@@ -443,7 +442,7 @@ public class TutorialStage3 : MonoBehaviour
 		}
 
 		// The enemy skips only when it holds a skip and the player does not.
-		if (!iHaveSteal && enemyHasSkip)
+		if (!iHaveSkip && enemyHasSkip)
 		{
 			Invoke("EnemyPlaySkip2", 1.5f);
 		}
@@ -486,12 +485,12 @@ public class TutorialStage3 : MonoBehaviour
 
 	public void EnemyDraw5()
 	{
-		bool iHaveSteal = false;
+		bool iHaveSkip = false;
 		for (int i=0; i<GameController.instance.players[0].hand.cards.Count; i++)
 		{
 			if (GameController.instance.players[0].hand.cards[i].type == CardType.SKIP)
 			{
-				iHaveSteal = true;
+				iHaveSkip = true;
 				break;
 			}
 		}
@@ -506,7 +505,7 @@ public class TutorialStage3 : MonoBehaviour
 			}
 		}
 		
-		if (!iHaveSteal && enemyHasSkip)
+		if (!iHaveSkip && enemyHasSkip)
 		{
 			Invoke("EnemyPlaySkip3", 1.5f);
 		}
@@ -549,12 +548,12 @@ public class TutorialStage3 : MonoBehaviour
 
 	public void EnemyDraw6()
 	{
-		bool iHaveSteal = false;
+		bool iHaveSkip = false;
 		for (int i=0; i<GameController.instance.players[0].hand.cards.Count; i++)
 		{
 			if (GameController.instance.players[0].hand.cards[i].type == CardType.SKIP)
 			{
-				iHaveSteal = true;
+				iHaveSkip = true;
 				break;
 			}
 		}
@@ -569,7 +568,7 @@ public class TutorialStage3 : MonoBehaviour
 			}
 		}
 		
-		if (!iHaveSteal && enemyHasSkip)
+		if (!iHaveSkip && enemyHasSkip)
 		{
 			Invoke("EnemyPlaySkip6", 1.5f);
 		}
@@ -611,12 +610,12 @@ public class TutorialStage3 : MonoBehaviour
 
 	public void EnemyDraw7()
 	{
-		bool iHaveSteal = false;
+		bool iHaveSkip = false;
 		for (int i=0; i<GameController.instance.players[0].hand.cards.Count; i++)
 		{
 			if (GameController.instance.players[0].hand.cards[i].type == CardType.SKIP)
 			{
-				iHaveSteal = true;
+				iHaveSkip = true;
 				break;
 			}
 		}
@@ -631,7 +630,7 @@ public class TutorialStage3 : MonoBehaviour
 			}
 		}
 		
-		if (!iHaveSteal && enemyHasSkip)
+		if (!iHaveSkip && enemyHasSkip)
 		{
 			Invoke("EnemyPlaySkip4", 1.5f);
 		}
@@ -673,12 +672,12 @@ public class TutorialStage3 : MonoBehaviour
 
 	public void EnemyDraw8()
 	{
-		bool iHaveSteal = false;
+		bool iHaveSkip = false;
 		for (int i=0; i<GameController.instance.players[0].hand.cards.Count; i++)
 		{
 			if (GameController.instance.players[0].hand.cards[i].type == CardType.SKIP)
 			{
-				iHaveSteal = true;
+				iHaveSkip = true;
 				break;
 			}
 		}
@@ -693,7 +692,7 @@ public class TutorialStage3 : MonoBehaviour
 			}
 		}
 		
-		if (!iHaveSteal && enemyHasSkip)
+		if (!iHaveSkip && enemyHasSkip)
 		{
 			Invoke("EnemyPlaySkip5", 1.5f);
 		}
