@@ -356,12 +356,12 @@ public class Deck : MonoBehaviour {
         {
             // Clicks on the new card are re-enabled after 1 s only if it is still in a hand by
             // then.
-            DelayedCall.call(1, (cTd) =>
+            DelayedCall.call(1, (drawnCard) =>
             {
-                if ((cTd as Card).hand != null && (cTd as Card).hand.cards.IndexOf((cTd as Card)) != -1)
+                if ((drawnCard as Card).hand != null && (drawnCard as Card).hand.cards.IndexOf((drawnCard as Card)) != -1)
                 {
-                    (cTd as Card).model.GetComponent<Collider>().enabled = true;
-                    (cTd as Card).cardClick.enabled = true;
+                    (drawnCard as Card).model.GetComponent<Collider>().enabled = true;
+                    (drawnCard as Card).cardClick.enabled = true;
                 }
             },newCard);
         }
@@ -391,22 +391,22 @@ public class Deck : MonoBehaviour {
         // slot i.
         while (hasDrawn<2 && i<cards.Count)
         {
-            Card st = cards[i];
-            if (st.type != CardType.EXPLOSION)
+            Card card = cards[i];
+            if (card.type != CardType.EXPLOSION)
             {
                 hasDrawn++;
-                cards.Remove(st);
-                st.model.GetComponent<Renderer>().enabled = true;
-                player.hand.cards.Add(st);
-                st.hand = player.hand;
+                cards.Remove(card);
+                card.model.GetComponent<Renderer>().enabled = true;
+                player.hand.cards.Add(card);
+                card.hand = player.hand;
                 if (player.hand.cards.Count >= 10)
                 {
-                    st.BurnCard();
-                    st.model.GetComponent<Collider>().enabled = false;
+                    card.BurnCard();
+                    card.model.GetComponent<Collider>().enabled = false;
                     
                 }
 
-                if(player.local && st.type == CardType.COIN_CARD)
+                if(player.local && card.type == CardType.COIN_CARD)
                 {
                     SoundManager.PlaySound(SoundManager.instance.coinCardInHand, 0, 0.2f);
                 }
@@ -415,14 +415,14 @@ public class Deck : MonoBehaviour {
                 {
 
 
-                    DelayedCall.call(1, (cTd) =>
+                    DelayedCall.call(1, (drawnCard) =>
                     {
-                        if ((cTd as Card).hand != null && (cTd as Card).hand.cards.IndexOf((cTd as Card)) != -1)
+                        if ((drawnCard as Card).hand != null && (drawnCard as Card).hand.cards.IndexOf((drawnCard as Card)) != -1)
                         {
-                            (cTd as Card).cardClick.enabled = true;
-                            (cTd as Card).model.GetComponent<Collider>().enabled = true;
+                            (drawnCard as Card).cardClick.enabled = true;
+                            (drawnCard as Card).model.GetComponent<Collider>().enabled = true;
                         }
-                    }, st);
+                    }, card);
                 }
 
                 RefreshCounter();
@@ -522,10 +522,10 @@ public class Deck : MonoBehaviour {
             curFutureCards[i] = cards[i].model;
             curFutureCardsPos[i] = cards[i].model.transform.position;
             curFutureCardsRot[i] = cards[i].model.transform.rotation;
-            Card st = cards[i];
+            Card card = cards[i];
             // Cards fly out one by one, 0.5 s apart starting at 0.5 s.
-            iTween.MoveTo(st.model, iTween.Hash("delay", 0.5f + 0.5f * i, "position", futureCardsPos[i].position));
-            iTween.RotateTo(st.model, iTween.Hash("delay", 0.5f + 0.5f * i, "rotation", futureCardsPos[i].rotation.eulerAngles));
+            iTween.MoveTo(card.model, iTween.Hash("delay", 0.5f + 0.5f * i, "position", futureCardsPos[i].position));
+            iTween.RotateTo(card.model, iTween.Hash("delay", 0.5f + 0.5f * i, "rotation", futureCardsPos[i].rotation.eulerAngles));
         }
 
         // In early tutorial stages the preview stays open until the tutorial hides it.

@@ -586,19 +586,19 @@ public class GameController : MonoBehaviour
 			List<string> ids = new List<string>();
 			ids.Add("456031669184866181");
 			ids.Add("456031669184949936");
-			List<string> ids2 = new List<string>();
+			List<string> sortedIds = new List<string>();
 			for(int i=0;i<ids.Count;i++)
 			{
-				ids2.Add(ids[i]);
+				sortedIds.Add(ids[i]);
 			}
-			ids2.Sort();
+			sortedIds.Sort();
 			
-			Debug.Log (ids2.Count);
-			playersInfo = new List<PlayerData>(ids2.Count);
+			Debug.Log (sortedIds.Count);
+			playersInfo = new List<PlayerData>(sortedIds.Count);
 			for(int i=0;i<ids.Count;i++)
 			{
 				Debug.Log (i);
-				playersInfo.Add(new PlayerData(ids2.IndexOf(ids[i]),ids[i],"Test"+i,"http://t3.gstatic.com/images?q=tbn:ANd9GcRM9wWiy8C6sj4eP7Fr9FWwJQsvvxFF-EbwY3be2oLeqYVdlg-N",false));
+				playersInfo.Add(new PlayerData(sortedIds.IndexOf(ids[i]),ids[i],"Test"+i,"http://t3.gstatic.com/images?q=tbn:ANd9GcRM9wWiy8C6sj4eP7Fr9FWwJQsvvxFF-EbwY3be2oLeqYVdlg-N",false));
 			}
 			NextPeerManager.tournamentType = "FFA";
 			NextPeerManager.deckType = 4;
@@ -753,20 +753,20 @@ public class GameController : MonoBehaviour
 			Debug.LogWarning(p.name+": "+command);
 		}
 		
-		string commandF = "";
+		string commandName = "";
 		
 		if(command.IndexOf(":")>-1)
 		{
-			commandF = command.Substring(0,command.IndexOf(":"));
-			Debug.Log("Breaking command: "+commandF);
+			commandName = command.Substring(0,command.IndexOf(":"));
+			Debug.Log("Breaking command: "+commandName);
 		}
 		else
 		{
-			commandF=command;
+			commandName=command;
 		}
 		
 		
-		switch(commandF)
+		switch(commandName)
 		{
 		case "PlayerReady":
 			if(!instance.startedGame)
@@ -778,9 +778,9 @@ public class GameController : MonoBehaviour
 			p.Explode();
 			break;
 		case "Chat":
-			string newString2 = command.Substring(command.IndexOf(":") + 1);
-			int cat = int.Parse(newString2.Substring(0,1));
-			int msg = int.Parse(newString2.Substring(2));
+			string chatText = command.Substring(command.IndexOf(":") + 1);
+			int cat = int.Parse(chatText.Substring(0,1));
+			int msg = int.Parse(chatText.Substring(2));
 			for(int i=0;i<instance.players.Length;i++)
 			{
 				if(instance.players[i].nextPeerId == player)
@@ -804,10 +804,10 @@ public class GameController : MonoBehaviour
 			}
 			break;
 		case "DuplicateCard":
-			CardType type3 = (CardType)int.Parse(command.Substring(command.IndexOf(":") + 1,1));
+			CardType cardType = (CardType)int.Parse(command.Substring(command.IndexOf(":") + 1,1));
 			int variation = int.Parse(command.Substring(command.IndexOf(",") + 1));
 			List<object> cardInfo = new List<object>();
-			cardInfo.Add(type3);
+			cardInfo.Add(cardType);
 			cardInfo.Add(variation);
 			for(int i=0;i<instance.players.Length;i++)
 			{
@@ -825,14 +825,14 @@ public class GameController : MonoBehaviour
 			}
 			break;
 		case "PlayCard":
-			type3 = (CardType)int.Parse(command.Substring(command.IndexOf(":") + 1));
+			cardType = (CardType)int.Parse(command.Substring(command.IndexOf(":") + 1));
 			for(int i=0;i<instance.players.Length;i++)
 			{
 				if(instance.players[i].nextPeerId == player)
 				{
 					for(int j=0;j<instance.players[i].hand.cards.Count;j++)
 					{
-						if(instance.players[i].hand.cards[j].type == type3)
+						if(instance.players[i].hand.cards[j].type == cardType)
 						{
 							instance.players[i].hand.cards[j].PlayCard();
 							return;
@@ -968,36 +968,36 @@ public class GameController : MonoBehaviour
 		case "BurnPlayer":
 			
 			string newString = command.Substring(command.IndexOf(":") + 1);
-			int info = int.Parse(newString.Substring(0,1));
-			int info2 = int.Parse(newString.Substring(2));
-			if(!IsPlayerIndex(info))
+			int targetId = int.Parse(newString.Substring(0,1));
+			int typeId = int.Parse(newString.Substring(2));
+			if(!IsPlayerIndex(targetId))
 				break;
 			
 			index = 0;
 			attackCountered=false;
-			if(info2 > -1)
+			if(typeId > -1)
 			{
-				Debug.Log("Burning card from type "+((CardType)info2).ToString()+"("+info2+") of player "+info);
-				type3 = (CardType)info2;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				Debug.Log("Burning card from type "+((CardType)typeId).ToString()+"("+typeId+") of player "+targetId);
+				cardType = (CardType)typeId;
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == type3)
+					if(instance.players[targetId].hand.cards[i].type == cardType)
 					{
-						instance.players[info].hand.cards[i].BurnCard();
+						instance.players[targetId].hand.cards[i].BurnCard();
 						break;
 					}
 				}
 			}
 			else
 			{
-				Debug.Log("Burning card trap countered ("+info2+") of player "+info);
+				Debug.Log("Burning card trap countered ("+typeId+") of player "+targetId);
 				SoundManager.PlaySound(SoundManager.instance.trapEffect,1,0);
 				attackCountered=true;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == CardType.TRAP)
+					if(instance.players[targetId].hand.cards[i].type == CardType.TRAP)
 					{
-						instance.players[info].hand.cards[i].PlayCard();
+						instance.players[targetId].hand.cards[i].PlayCard();
 						index = i;
 						break;
 					}
@@ -1012,10 +1012,10 @@ public class GameController : MonoBehaviour
 						if(instance.players[i].hand.cards[j].type == CardType.BURN)
 						{
 							instance.players[i].hand.cards[j].PlayCard();
-							HistoryController.instance.AddEntry(instance.players[i],instance.players[i].hand.cards[j],instance.players[info]);
+							HistoryController.instance.AddEntry(instance.players[i],instance.players[i].hand.cards[j],instance.players[targetId]);
 							if(attackCountered)
 							{
-								HistoryController.instance.AddEntry(instance.players[info],instance.players[info].hand.cards[index],instance.players[i],false);
+								HistoryController.instance.AddEntry(instance.players[targetId],instance.players[targetId].hand.cards[index],instance.players[i],false);
 							}
 							break;
 						}
@@ -1026,22 +1026,22 @@ public class GameController : MonoBehaviour
 		case "MassBurnPlayer":
 			
 			newString = command.Substring(command.IndexOf(":") + 1);
-			info = int.Parse(newString.Substring(0,1));
-			info2 = int.Parse(newString.Substring(2));
+			targetId = int.Parse(newString.Substring(0,1));
+			typeId = int.Parse(newString.Substring(2));
 			
-			if(!IsPlayerIndex(info))
+			if(!IsPlayerIndex(targetId))
 				break;
 			index = 0;
 			attackCountered=false;
-			Debug.Log("Burning card from type "+((CardType)info2).ToString()+"("+info2+") of player "+info);
-			if(info2 > -1)
+			Debug.Log("Burning card from type "+((CardType)typeId).ToString()+"("+typeId+") of player "+targetId);
+			if(typeId > -1)
 			{
-				type3 = (CardType)info2;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				cardType = (CardType)typeId;
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == type3)
+					if(instance.players[targetId].hand.cards[i].type == cardType)
 					{
-						instance.players[info].hand.cards[i].BurnCard();
+						instance.players[targetId].hand.cards[i].BurnCard();
 						break;
 					}
 				}
@@ -1050,12 +1050,12 @@ public class GameController : MonoBehaviour
 			{
 				SoundManager.PlaySound(SoundManager.instance.trapEffect,1,0);
 				attackCountered=true;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == CardType.TRAP)
+					if(instance.players[targetId].hand.cards[i].type == CardType.TRAP)
 					{
-						instance.players[info].hand.cards[i].PlayCard();
-						HistoryController.instance.AddEntry(instance.players[info],instance.players[info].hand.cards[i],p);
+						instance.players[targetId].hand.cards[i].PlayCard();
+						HistoryController.instance.AddEntry(instance.players[targetId],instance.players[targetId].hand.cards[i],p);
 						break;
 					}
 				}
@@ -1064,23 +1064,23 @@ public class GameController : MonoBehaviour
 		case "StealPlayer":
 			
 			newString = command.Substring(command.IndexOf(":") + 1);
-			info = int.Parse(newString.Substring(0,1));
-			info2 = int.Parse(newString.Substring(2));
+			targetId = int.Parse(newString.Substring(0,1));
+			typeId = int.Parse(newString.Substring(2));
 			attackCountered = false;
 			index = 0;
-			if(!IsPlayerIndex(info))
+			if(!IsPlayerIndex(targetId))
 				break;
-			if(info2 > -1)
+			if(typeId > -1)
 			{
 				SoundManager.PlaySound(SoundManager.instance.stealEffect, 1, 0);
-				type3 = (CardType)info2;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				cardType = (CardType)typeId;
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == type3)
+					if(instance.players[targetId].hand.cards[i].type == cardType)
 					{
-						Card stolenCard = instance.players[info].hand.cards[i];
-						instance.players[info].hand.cards.Remove(stolenCard);
-						instance.players[info].SortHand();
+						Card stolenCard = instance.players[targetId].hand.cards[i];
+						instance.players[targetId].hand.cards.Remove(stolenCard);
+						instance.players[targetId].SortHand();
 						
 						for(int i2=0;i2<instance.players.Length;i2++)
 						{
@@ -1096,7 +1096,7 @@ public class GameController : MonoBehaviour
 										}else{
 											instance.players[i2].hand.cards[j].PlayCard();
 										}
-										HistoryController.instance.AddEntry(instance.players[i2],instance.players[i2].hand.cards[j],instance.players[info]);
+										HistoryController.instance.AddEntry(instance.players[i2],instance.players[i2].hand.cards[j],instance.players[targetId]);
 										break;
 									}
 								}
@@ -1115,11 +1115,11 @@ public class GameController : MonoBehaviour
 			{
 				SoundManager.PlaySound(SoundManager.instance.trapEffect,1,0);
 				attackCountered = true;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == CardType.TRAP)
+					if(instance.players[targetId].hand.cards[i].type == CardType.TRAP)
 					{
-						instance.players[info].hand.cards[i].PlayCard();
+						instance.players[targetId].hand.cards[i].PlayCard();
 						index = i;
 						break;
 					}
@@ -1134,10 +1134,10 @@ public class GameController : MonoBehaviour
 							if(instance.players[i].hand.cards[j].type == CardType.STEAL)
 							{
 								instance.players[i].hand.cards[j].PlayCard();
-								HistoryController.instance.AddEntry(instance.players[i],instance.players[i].hand.cards[j],instance.players[info]);
+								HistoryController.instance.AddEntry(instance.players[i],instance.players[i].hand.cards[j],instance.players[targetId]);
 								if(attackCountered)
 								{
-									HistoryController.instance.AddEntry(instance.players[info],instance.players[info].hand.cards[index],instance.players[i],false);
+									HistoryController.instance.AddEntry(instance.players[targetId],instance.players[targetId].hand.cards[index],instance.players[i],false);
 								}
 								break;
 							}
@@ -1149,25 +1149,25 @@ public class GameController : MonoBehaviour
 		case "ReturnPlayer":
 			
 			newString = command.Substring(command.IndexOf(":") + 1);
-			info = int.Parse(newString.Substring(0,1));
-			info2 = int.Parse(newString.Substring(2));
+			targetId = int.Parse(newString.Substring(0,1));
+			typeId = int.Parse(newString.Substring(2));
 			
 			attackCountered = false;
 			index = 0;
 			
-			if(!IsPlayerIndex(info))
+			if(!IsPlayerIndex(targetId))
 				break;
-			if(info2 > -1)
+			if(typeId > -1)
 			{
 				SoundManager.PlaySound(SoundManager.instance.returnEffect,1,0);
-				type3 = (CardType)info2;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				cardType = (CardType)typeId;
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == type3)
+					if(instance.players[targetId].hand.cards[i].type == cardType)
 					{
-						Card stolenCard = instance.players[info].hand.cards[i];
-						instance.players[info].hand.cards.Remove(stolenCard);
-						instance.players[info].SortHand();
+						Card stolenCard = instance.players[targetId].hand.cards[i];
+						instance.players[targetId].hand.cards.Remove(stolenCard);
+						instance.players[targetId].SortHand();
 						
 						for(int i2=0;i2<instance.players.Length;i2++)
 						{
@@ -1178,7 +1178,7 @@ public class GameController : MonoBehaviour
 									if(instance.players[i2].hand.cards[j].type == CardType.RETURN_CARD)
 									{
 										instance.players[i2].hand.cards[j].PlayCard();
-										HistoryController.instance.AddEntry(instance.players[i2],instance.players[i2].hand.cards[j],instance.players[info]);
+										HistoryController.instance.AddEntry(instance.players[i2],instance.players[i2].hand.cards[j],instance.players[targetId]);
 										break;
 									}
 								}
@@ -1197,11 +1197,11 @@ public class GameController : MonoBehaviour
 			{
 				SoundManager.PlaySound(SoundManager.instance.trapEffect,1,0);
 				attackCountered=true;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == CardType.TRAP)
+					if(instance.players[targetId].hand.cards[i].type == CardType.TRAP)
 					{
-						instance.players[info].hand.cards[i].PlayCard();
+						instance.players[targetId].hand.cards[i].PlayCard();
 						index = i;
 						break;
 					}
@@ -1216,10 +1216,10 @@ public class GameController : MonoBehaviour
 							if(instance.players[i].hand.cards[j].type == CardType.RETURN_CARD)
 							{
 								instance.players[i].hand.cards[j].PlayCard();
-								HistoryController.instance.AddEntry(instance.players[i],instance.players[i].hand.cards[j],instance.players[info],true);
+								HistoryController.instance.AddEntry(instance.players[i],instance.players[i].hand.cards[j],instance.players[targetId],true);
 								if(attackCountered)
 								{
-									HistoryController.instance.AddEntry(instance.players[info],instance.players[info].hand.cards[index],instance.players[i],false);
+									HistoryController.instance.AddEntry(instance.players[targetId],instance.players[targetId].hand.cards[index],instance.players[i],false);
 								}
 								break;
 							}
@@ -1232,24 +1232,24 @@ public class GameController : MonoBehaviour
 		case "ClonePlayer":
 			
 			newString = command.Substring(command.IndexOf(":") + 1);
-			info = int.Parse(newString.Substring(0,1));
-			info2 = int.Parse(newString.Substring(2));
+			targetId = int.Parse(newString.Substring(0,1));
+			typeId = int.Parse(newString.Substring(2));
 			attackCountered = false;
 			index = 0;
 			
-			if(!IsPlayerIndex(info))
+			if(!IsPlayerIndex(targetId))
 				break;
-			if(info2 > -1)
+			if(typeId > -1)
 			{
 				SoundManager.PlaySound(SoundManager.instance.copyEffect, 1, 0);
-				type3 = (CardType)info2;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				cardType = (CardType)typeId;
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == type3)
+					if(instance.players[targetId].hand.cards[i].type == cardType)
 					{
-						Card cloneCard = instance.players[info].hand.cards[i];
+						Card cloneCard = instance.players[targetId].hand.cards[i];
 						Card newCard = new Card((int)cloneCard.type+1,cloneCard.variation);
-						int localid = instance.players[info].hand.player.localId+1;
+						int localid = instance.players[targetId].hand.player.localId+1;
 						Transform position = GameObject.Find("Player"+localid).transform.FindChild("Plane").transform;
 						newCard.model.transform.position = position.position;
 						newCard.model.transform.rotation = position.rotation;
@@ -1264,7 +1264,7 @@ public class GameController : MonoBehaviour
 									if(instance.players[i2].hand.cards[j].type == CardType.CLONE_CARD)
 									{
 										instance.players[i2].hand.cards[j].PlayCard();
-										HistoryController.instance.AddEntry(instance.players[i2],instance.players[i2].hand.cards[j],instance.players[info]);
+										HistoryController.instance.AddEntry(instance.players[i2],instance.players[i2].hand.cards[j],instance.players[targetId]);
 										break;
 									}
 								}
@@ -1283,11 +1283,11 @@ public class GameController : MonoBehaviour
 			{
 				SoundManager.PlaySound(SoundManager.instance.trapEffect,1,0);
 				attackCountered = true;
-				for(int i=0;i<instance.players[info].hand.cards.Count;i++)
+				for(int i=0;i<instance.players[targetId].hand.cards.Count;i++)
 				{
-					if(instance.players[info].hand.cards[i].type == CardType.TRAP)
+					if(instance.players[targetId].hand.cards[i].type == CardType.TRAP)
 					{
-						instance.players[info].hand.cards[i].PlayCard();
+						instance.players[targetId].hand.cards[i].PlayCard();
 						index = i;
 						break;
 					}
@@ -1302,10 +1302,10 @@ public class GameController : MonoBehaviour
 							if(instance.players[i].hand.cards[j].type == CardType.CLONE_CARD)
 							{
 								instance.players[i].hand.cards[j].PlayCard();
-								HistoryController.instance.AddEntry(instance.players[i],instance.players[i].hand.cards[j],instance.players[info]);
+								HistoryController.instance.AddEntry(instance.players[i],instance.players[i].hand.cards[j],instance.players[targetId]);
 								if(attackCountered)
 								{
-									HistoryController.instance.AddEntry(instance.players[info],instance.players[info].hand.cards[index],instance.players[i],false);
+									HistoryController.instance.AddEntry(instance.players[targetId],instance.players[targetId].hand.cards[index],instance.players[i],false);
 								}
 								break;
 							}

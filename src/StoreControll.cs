@@ -268,7 +268,7 @@ public class StoreControll : MonoBehaviour
     /// <summary>
     /// Any completed market purchase also turns ads off and persists that in the cloud.
     /// </summary>
-    void onMarketPurchase(PurchasableVirtualItem item, string arg2, Dictionary<string, string> arg3)
+    void onMarketPurchase(PurchasableVirtualItem item, string payload, Dictionary<string, string> extra)
     {
         instance.blackMask.SetActive(false);
 
@@ -297,7 +297,7 @@ public class StoreControll : MonoBehaviour
     /// Buying a deck also grants every lower-numbered deck from the current index down to deck 2
     /// that the player does not yet own.
     /// </summary>
-    void onItemPurchased(PurchasableVirtualItem item, string arg2)
+    void onItemPurchased(PurchasableVirtualItem item, string payload)
     {
         // Only updates the deck visuals when the purchased item is the deck currently shown.
         if (item.ItemId == PlayDeckButton.currentDeck)

@@ -294,9 +294,9 @@ public class TutorialStage1 : MonoBehaviour
 
         popupArrow.transform.localPosition = new Vector3(14.9f, -91.6f, -55f);
 
-        Quaternion quat2 = new Quaternion();
-        quat2.eulerAngles = new Vector3(0f, 90f, 0f);
-        popupArrow.transform.localRotation = quat2;
+        Quaternion quat = new Quaternion();
+        quat.eulerAngles = new Vector3(0f, 90f, 0f);
+        popupArrow.transform.localRotation = quat;
 
         popupArrow.SetActive(true);
 
