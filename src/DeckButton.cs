@@ -53,7 +53,7 @@ public class DeckButton : MonoBehaviour {
         SoundManager.PlaySound(SoundManager.instance.btnClick);
 
         GameObject.Find("GameController").GetComponent<Fader>().StartFade(1);
-        MainMenuController.instance.gameObject.GetComponent<MainMenuController>().CloseMenu();
+        MainMenuController.instance.CloseMenu();
 
         BookController.OpenBook();
     }

@@ -19,7 +19,7 @@ public class StoreControll : MonoBehaviour
     public GameObject blackMask;
 
     /// <summary>
-    /// Never read or written in the shown code.
+    /// Never read or written.
     /// </summary>
     private static Dictionary<string, int> kv;
 
