@@ -778,9 +778,9 @@ public class GameController : MonoBehaviour
 			p.Explode();
 			break;
 		case "Chat":
-			string chatText = command.Substring(command.IndexOf(":") + 1);
-			int cat = int.Parse(chatText.Substring(0,1));
-			int msg = int.Parse(chatText.Substring(2));
+			string chatArgs = command.Substring(command.IndexOf(":") + 1);
+			int cat = int.Parse(chatArgs.Substring(0,1));
+			int msg = int.Parse(chatArgs.Substring(2));
 			for(int i=0;i<instance.players.Length;i++)
 			{
 				if(instance.players[i].nextPeerId == player)
